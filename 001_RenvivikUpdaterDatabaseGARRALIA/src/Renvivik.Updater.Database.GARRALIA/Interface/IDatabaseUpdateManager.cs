@@ -1,0 +1,7 @@
+namespace Renvivik.Updater.Database.GARRALIA.Interface
+{
+    public interface IDatabaseUpdateManager
+    {
+        string LastErrorMessage { get; }
+    }
+}

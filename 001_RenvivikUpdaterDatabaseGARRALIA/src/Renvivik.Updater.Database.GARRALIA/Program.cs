@@ -1,0 +1,15 @@
+using System;
+using System.Threading.Tasks;
+
+namespace Renvivik.Updater.Database.GARRALIA
+{
+    class Program
+    {
+        private static async Task<int> Main(string[] args)
+        {
+            var dbRunner = new DatabaseUpdater();
+            var result = await dbRunner.Run(args);
+            return result;
+        }
+    }
+}

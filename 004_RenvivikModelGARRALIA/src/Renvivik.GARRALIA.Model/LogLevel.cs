@@ -1,0 +1,11 @@
+namespace Renvivik.Model.GARRALIA
+{
+	public enum LogLevel
+	{
+		Unknown,
+		OK,
+		Information,
+		Warning,
+		Error
+	}
+}

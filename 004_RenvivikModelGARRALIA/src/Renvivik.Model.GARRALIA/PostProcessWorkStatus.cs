@@ -1,0 +1,9 @@
+namespace Renvivik.Model.GARRALIA
+{
+	public enum PostProcessWorkStatus
+	{
+		Initialise,
+		InProgress,
+		Done
+	}
+}

@@ -1,0 +1,9 @@
+namespace Renvivik.Model.GARRALIA
+{
+	public enum TesOrganisationConfigureResult
+	{
+		Updated,
+		AlreadyUpToDate,
+		ClaimsNotPresent
+	}
+}

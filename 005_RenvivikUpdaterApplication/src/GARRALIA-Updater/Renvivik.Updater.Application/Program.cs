@@ -1,0 +1,17 @@
+using System.Threading.Tasks;
+using Renvivik.Utilities.GARRALIA;
+
+namespace Renvivik.Updater.Application.GARRALIA
+{
+    internal class Program
+    {
+
+      private static async Task<int> Main(string[] args)
+                    {
+                        var appRunner = new ApplicationUpdater();
+                        var result = await appRunner.Run(args);
+                        return result;
+                    }
+
+    }
+}
