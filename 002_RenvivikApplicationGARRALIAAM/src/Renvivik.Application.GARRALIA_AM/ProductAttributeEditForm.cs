@@ -109,7 +109,7 @@ namespace Renvivik.Application.GARRALIA
         }
 
         private async Task CreateLogRecord(string message, object oldValue = null, object newValue = null,
-            string environmentId = null, LogLevel level = LogLevel.Info, LookupEventModel lookupEvent = null,
+            string environmentId = null, LogLevel level = LogLevel.Information, LookupEventModel lookupEvent = null,
             bool writeToDatabase = false)
         {
             await _systemManager.CreateLogRecord("Product attribute edit Form", message, oldValue, newValue,
@@ -315,7 +315,7 @@ namespace Renvivik.Application.GARRALIA
                     ProductModel updatedProduct =
                         await productManager.EditProductAttributes(_product.Id, productUpsertAttributes);
                     LookupEventModel updateEvent = _systemManager.FindEvent("Update");
-                    await CreateLogRecord("Edit product attribute", _product, updatedProduct, _environmentId, LogLevel.Info, updateEvent, true);
+                    await CreateLogRecord("Edit product attribute", _product, updatedProduct, _environmentId, LogLevel.Information, updateEvent, true);
                     _product = await productManager.GetProduct(_product.Id);
                     _dirtyTracker.MarkAsClean();
                     Close();

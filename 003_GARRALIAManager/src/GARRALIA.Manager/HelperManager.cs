@@ -78,11 +78,11 @@ namespace Renvivik.Manager.GARRALIA
         private async Task HandleError(string message, System.Exception err)
         {
             var errorMessage = (JsonConvert.SerializeObject(new { err.Message }));
-            await CreateLogRecord(message, null, errorMessage, null, LogLevel.error, null, null, false);
+            await CreateLogRecord(message, null, errorMessage, null, LogLevel.Error, null, null, false);
         }
         
         private async Task CreateLogRecord(string message, string? source = null, object? oldValue = null, object? newValue = null,
-            LogLevel level = LogLevel.information, LookupEventModel? lookupEvent = null, LookupEventTypeModel? lookupEventType = null, 
+            LogLevel level = LogLevel.Information, LookupEventModel? lookupEvent = null, LookupEventTypeModel? lookupEventType = null, 
             bool writeToDatabase = false)
         {
             await _systemManager.CreateLogRecord(source ?? "Application updater", message, oldValue, newValue, _updaterParams.EnvironmentId, level, lookupEvent,

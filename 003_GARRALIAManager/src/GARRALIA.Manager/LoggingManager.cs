@@ -93,7 +93,7 @@ namespace Renvivik.Manager.GARRALIA
         }
         
         public async Task WriteLogEntry(string source, string message, object? oldValue = null, object? newValue = null,
-            string? environmentId = null, LogLevel level = LogLevel.information, LookupEventModel? lookupEvent = null,
+            string? environmentId = null, LogLevel level = LogLevel.Information, LookupEventModel? lookupEvent = null,
             LookupEventTypeModel? lookupEventType = null, bool writeToDatabase = false)
         {
 
@@ -111,7 +111,7 @@ namespace Renvivik.Manager.GARRALIA
                 fs.Write(encodedText, 0, encodedText.Length);
             }
 
-            if (writeToDatabase || level >= LogLevel.error)
+            if (writeToDatabase || level >= LogLevel.Error)
             {
                 var eventLookupType = lookupEventType != null
                     ? LookupEventTypes.Find(ev => ev.Description.ToLower()

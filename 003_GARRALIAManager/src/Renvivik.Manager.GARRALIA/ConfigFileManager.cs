@@ -5,6 +5,8 @@ using System.Xml;
 
 namespace Renvivik.Manager.GARRALIA
 {
+    using Exception = System.Exception;
+
     public class ConfigFileManager : IConfigFile
     {
 

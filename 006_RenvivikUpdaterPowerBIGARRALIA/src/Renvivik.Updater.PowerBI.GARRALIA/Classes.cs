@@ -180,6 +180,16 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
         }
     }
 
+    public class PBIImport
+    {
+        public string Id { get; private set; }
+
+        public PBIImport(string id)
+        {
+            Id = id;
+        }
+    }
+
     public class PBIImportDataset
     {
         public string Id { get; private set; }

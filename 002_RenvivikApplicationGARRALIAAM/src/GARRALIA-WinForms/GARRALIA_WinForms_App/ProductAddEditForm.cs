@@ -93,7 +93,7 @@ namespace Renvivik.Application.GARRALIA
                     _dirtyTracker.MarkAsClean();
                 }
 
-                await CreateLogRecord($"Product form loaded. {_lookupProductNames.Count} product names", environmentId: _environmentId, level: LogLevel.Info);
+                await CreateLogRecord($"Product form loaded. {_lookupProductNames.Count} product names", environmentId: _environmentId, level: LogLevel.Information);
             }
             catch (Exception err)
             {
@@ -155,7 +155,7 @@ namespace Renvivik.Application.GARRALIA
         }
 
         private async Task CreateLogRecord(string message, object oldValue = null, object newValue = null,
-            string environmentId = null, LogLevel level = LogLevel.Info, LookupEventModel lookupEvent = null, bool writeToDatabase = false)
+            string environmentId = null, LogLevel level = LogLevel.Information, LookupEventModel lookupEvent = null, bool writeToDatabase = false)
         {
             await _systemManager.CreateLogRecord("Product Add / Edit Form", message, oldValue, newValue, environmentId, level, lookupEvent, writeToDatabase: writeToDatabase);
         }

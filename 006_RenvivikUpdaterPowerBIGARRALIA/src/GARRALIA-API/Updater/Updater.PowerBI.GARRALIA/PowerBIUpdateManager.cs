@@ -69,7 +69,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
             var lookupEventTypeManager = new LookupEventTypeManager(_systemManager.APIManager);
             var lookupEventTypes = await lookupEventTypeManager.GetLookupEventTypes();
 
-            await CreateLogRecord($"Loaded {lookupEventTypes.Count} event type lookups", null, null, null, LogLevel.Verbose);
+            await CreateLogRecord($"Loaded {lookupEventTypes.Count} event type lookups", null, null, null, LogLevel.Information);
             _systemManager.SetLookupEventTypes(lookupEventTypes);    
         }
 
@@ -79,7 +79,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
             var lookupEventManager = new LookupEventManager(_systemManager.APIManager);
             var lookupEvents = await lookupEventManager.GetLookupEvents();
 
-            await CreateLogRecord($"Loaded {lookupEvents.Count} event lookups", null, null, null, LogLevel.Verbose);
+            await CreateLogRecord($"Loaded {lookupEvents.Count} event lookups", null, null, null, LogLevel.Information);
             _systemManager.SetLookupEvents(lookupEvents);    
         }
 
@@ -261,7 +261,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                       _updaterParams.Command + " started";
             var lookupEventType = _systemManager.FindEventType("Information");
             var lookupEvent = _systemManager.FindEvent("Started");
-            await CreateLogRecord(txt, source, level: LogLevel.Verbose, lookupEvent: lookupEvent, lookupEventType: lookupEventType);
+            await CreateLogRecord(txt, source, level: LogLevel.Information, lookupEvent: lookupEvent, lookupEventType: lookupEventType);
         }
 
         /* Log failed */
@@ -271,7 +271,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                       _updaterParams.Command + " failed";
             var lookupEventType = _systemManager.FindEventType("Error");
             var lookupEvent = _systemManager.FindEvent("JobError");
-            await CreateLogRecord(txt, "Update", level: LogLevel.Critical, lookupEvent: lookupEvent,
+            await CreateLogRecord(txt, "Update", level: LogLevel.Error, lookupEvent: lookupEvent,
                 lookupEventType: lookupEventType);
         }
 
@@ -282,7 +282,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                       _updaterParams.Command + " successfully completed";
             var lookupEventType = _systemManager.FindEventType("Information");
             var lookupEvent = _systemManager.FindEvent("JobSuccess");
-            await CreateLogRecord(txt, "Update", level: LogLevel.Verbose, lookupEvent: lookupEvent,
+            await CreateLogRecord(txt, "Update", level: LogLevel.Information, lookupEvent: lookupEvent,
                 lookupEventType: lookupEventType);
         }
 
@@ -291,12 +291,12 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
         {
             LastErrorMessage = err.Message;
             var errorMessage = JsonConvert.SerializeObject(new { errorMessage = err.Message });
-            await CreateLogRecord("Error in " + source, null, errorMessage, null, LogLevel.Critical, null, null, true);
+            await CreateLogRecord("Error in " + source, null, errorMessage, null, LogLevel.Error, null, null, true);
         }
 
         /* Create a log record */
         private async Task CreateLogRecord(string message, string source = null, object oldValue = null,
-            object newValue = null, LogLevel level = LogLevel.Verbose, LookupEventModel lookupEvent = null,
+            object newValue = null, LogLevel level = LogLevel.Information, LookupEventModel lookupEvent = null,
             LookupEventTypeModel lookupEventType = null, bool writeToDatabase = false)
         {
             await _systemManager.CreateLogRecord(source ?? "Power BI updater", message, oldValue, newValue,
@@ -344,7 +344,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
             var txt = _updaterParams.ProductName + ": Updating parameters for report " + report.Name;
             var lookupEventType = _systemManager.FindEventType("Information");
             var lookupEvent = _systemManager.FindEvent("Status");
-            await CreateLogRecord(txt, "Import report", level: LogLevel.Verbose, lookupEvent: lookupEvent, lookupEventType: lookupEventType);
+            await CreateLogRecord(txt, "Import report", level: LogLevel.Information, lookupEvent: lookupEvent, lookupEventType: lookupEventType);
             
             try
             {
@@ -355,7 +355,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                 txt = _updaterParams.ProductName + ": Error taking over dataset for report " + report.Name + ". Additional information: " + ex.Message;
                 lookupEventType = _systemManager.FindEventType("Error");
                 lookupEvent = _systemManager.FindEvent("Error");
-                await CreateLogRecord(txt, "Update report parameters", level: LogLevel.Verbose, lookupEvent: lookupEvent, lookupEventType: lookupEventType);            
+                await CreateLogRecord(txt, "Update report parameters", level: LogLevel.Information, lookupEvent: lookupEvent, lookupEventType: lookupEventType);            
                 throw new PowerBIDatasourceException(txt);
             }
 
@@ -389,7 +389,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                 txt = _updaterParams.ProductName + ": Error updating parameters for report " + report.Name + ". Additional information: " + ex.Message;
                 lookupEventType = _systemManager.FindEventType("Error");
                 lookupEvent = _systemManager.FindEvent("Error");
-                await CreateLogRecord(txt, "Update report parameters", level: LogLevel.Verbose, lookupEvent: lookupEvent, lookupEventType: lookupEventType);            
+                await CreateLogRecord(txt, "Update report parameters", level: LogLevel.Information, lookupEvent: lookupEvent, lookupEventType: lookupEventType);            
                 throw new PowerBIDatasourceException(txt);
             }
         }         
@@ -400,7 +400,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
             var txt = _updaterParams.ProductName + ": Updating refresh schedule for report " + report.Name + " to " + _pbiDetails.GatewayName;
             var lookupEventType = _systemManager.FindEventType("Information");
             var lookupEvent = _systemManager.FindEvent("Status");
-            await CreateLogRecord(txt, "Update report refresh schedule", level: LogLevel.Verbose, lookupEvent: lookupEvent, lookupEventType: lookupEventType);
+            await CreateLogRecord(txt, "Update report refresh schedule", level: LogLevel.Information, lookupEvent: lookupEvent, lookupEventType: lookupEventType);
 
             PBIRefreshScheduleSimpleUpdate refresh;
             PBIRefreshScheduleEnableUpdate enabled; 
@@ -436,7 +436,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                 txt = _updaterParams.ProductName + ": Error updating refresh schedule for report " + report.Name + ". Additional information: " + ex.Message;
                 lookupEventType = _systemManager.FindEventType("Error");
                 lookupEvent = _systemManager.FindEvent("Error");
-                await CreateLogRecord(txt, "Update report refresh schedule", level: LogLevel.Verbose, lookupEvent: lookupEvent, lookupEventType: lookupEventType);            
+                await CreateLogRecord(txt, "Update report refresh schedule", level: LogLevel.Information, lookupEvent: lookupEvent, lookupEventType: lookupEventType);            
                 throw new PowerBIDatasourceException(txt);
             }
         }
@@ -447,7 +447,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
             var txt = _updaterParams.ProductName + ": Refresh dataset";
             var lookupEventType = _systemManager.FindEventType("Information");
             var lookupEvent = _systemManager.FindEvent("Status");
-            await CreateLogRecord(txt, "Refresh dataset", level: LogLevel.Verbose, lookupEvent: lookupEvent, lookupEventType: lookupEventType);
+            await CreateLogRecord(txt, "Refresh dataset", level: LogLevel.Information, lookupEvent: lookupEvent, lookupEventType: lookupEventType);
 
             try
             {
@@ -463,7 +463,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                     txt = _updaterParams.ProductName + ": Error refreshing dataset. Further information: " + ex.Message;
                     lookupEventType = _systemManager.FindEventType("Error");
                     lookupEvent = _systemManager.FindEvent("Error");
-                    await CreateLogRecord(txt, "Update report gateway", level: LogLevel.Verbose, lookupEvent: lookupEvent, lookupEventType: lookupEventType);            
+                    await CreateLogRecord(txt, "Update report gateway", level: LogLevel.Information, lookupEvent: lookupEvent, lookupEventType: lookupEventType);            
                     throw new PowerBIDatasourceException(txt);
                 }
             }
@@ -494,7 +494,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                       _pbiDetails.GatewayName;
             var lookupEventType = _systemManager.FindEventType("Information");
             var lookupEvent = _systemManager.FindEvent("Status");
-            await CreateLogRecord(txt, "Import report", level: LogLevel.Verbose, lookupEvent: lookupEvent,
+            await CreateLogRecord(txt, "Import report", level: LogLevel.Information, lookupEvent: lookupEvent,
                 lookupEventType: lookupEventType);
             var datasourceIds = new[] {datasource.Id};
             var gatewayUpdate = new PBIGatewayUpdate(gateway.Id, datasourceIds);
@@ -511,7 +511,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                       ". Additional information: " + ex.Message;
                 lookupEventType = _systemManager.FindEventType("Error");
                 lookupEvent = _systemManager.FindEvent("Error");
-                await CreateLogRecord(txt, "Update report gateway", level: LogLevel.Verbose, lookupEvent: lookupEvent,
+                await CreateLogRecord(txt, "Update report gateway", level: LogLevel.Information, lookupEvent: lookupEvent,
                     lookupEventType: lookupEventType);
                 throw new PowerBIDatasourceException(txt);
             }
@@ -571,7 +571,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
             var txt = _updaterParams.ProductName + ": Importing report " + filepath;
             var lookupEventType = _systemManager.FindEventType("Information");
             var lookupEvent = _systemManager.FindEvent("Status");
-            await CreateLogRecord(txt, "Import report", level: LogLevel.Verbose, lookupEvent: lookupEvent,
+            await CreateLogRecord(txt, "Import report", level: LogLevel.Information, lookupEvent: lookupEvent,
                 lookupEventType: lookupEventType);
         }
 
@@ -581,7 +581,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
             var txt = _updaterParams.ProductName + ": Report " + filepath + " import success";
             var lookupEventType = _systemManager.FindEventType("Information");
             var lookupEvent = _systemManager.FindEvent("Status");
-            await CreateLogRecord(txt, "Import report", level: LogLevel.Verbose, lookupEvent: lookupEvent,
+            await CreateLogRecord(txt, "Import report", level: LogLevel.Information, lookupEvent: lookupEvent,
                 lookupEventType: lookupEventType);
         }
         
@@ -627,7 +627,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                       " missing - skipped";
             var lookupEventType = _systemManager.FindEventType("Information");
             var lookupEvent = _systemManager.FindEvent("Status");
-            await CreateLogRecord(txt, "Create reports in workspace", level: LogLevel.Verbose,
+            await CreateLogRecord(txt, "Create reports in workspace", level: LogLevel.Information,
                 lookupEvent: lookupEvent, lookupEventType: lookupEventType);
         }
         
@@ -751,7 +751,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
             var txt = _updaterParams.ProductName + ": Updating report information for " + reportName;
             var lookupEventType = _systemManager.FindEventType("Information");
             var lookupEvent = _systemManager.FindEvent("Status");
-            await CreateLogRecord(txt, "Update report information", level: LogLevel.Verbose,
+            await CreateLogRecord(txt, "Update report information", level: LogLevel.Information,
                 lookupEvent: lookupEvent, lookupEventType: lookupEventType);
         }
         
@@ -761,7 +761,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
             var txt = _updaterParams.ProductName + ": Updating report information for " + reportName + " completed";
             var lookupEventType = _systemManager.FindEventType("Information");
             var lookupEvent = _systemManager.FindEvent("Status");
-            await CreateLogRecord(txt, "Update report information", level: LogLevel.Verbose,
+            await CreateLogRecord(txt, "Update report information", level: LogLevel.Information,
                 lookupEvent: lookupEvent, lookupEventType: lookupEventType);
         }
         

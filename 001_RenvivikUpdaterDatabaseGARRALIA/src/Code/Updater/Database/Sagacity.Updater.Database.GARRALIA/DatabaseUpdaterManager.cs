@@ -80,7 +80,7 @@ namespace Renvivik.Updater.Database.GARRALIA
             LookupEventTypeManager lookupEventTypeManager = new LookupEventTypeManager(_systemManager.APIManager);
             List<LookupEventTypeModel> lookupEventTypes = await lookupEventTypeManager.GetLookupEventTypes();
 
-            await CreateLogRecord($"Loaded {lookupEventTypes.Count} event type lookups", null, null, null, LogLevel.Info);
+            await CreateLogRecord($"Loaded {lookupEventTypes.Count} event type lookups", null, null, null, LogLevel.Information);
 
             _systemManager.SetLookupEventTypes(lookupEventTypes);
         }
@@ -90,7 +90,7 @@ namespace Renvivik.Updater.Database.GARRALIA
             LookupEventManager lookupEventManager = new LookupEventManager(_systemManager.APIManager);
             List<LookupEventModel> lookupEvents = await lookupEventManager.GetLookupEvents();
 
-            await CreateLogRecord($"Loaded {lookupEvents.Count} event lookups", null, null, null, LogLevel.Info);
+            await CreateLogRecord($"Loaded {lookupEvents.Count} event lookups", null, null, null, LogLevel.Information);
 
             _systemManager.SetLookupEvents(lookupEvents);
         }
@@ -262,7 +262,7 @@ namespace Renvivik.Updater.Database.GARRALIA
             LookupEventTypeModel lookupEventType = _systemManager.FindEventType("Information");
             LookupEventModel lookupEvent = _systemManager.FindEvent("Started");
 
-            await CreateLogRecord(txt, source, null, null, LogLevel.Info, lookupEvent, lookupEventType);
+            await CreateLogRecord(txt, source, null, null, LogLevel.Information, lookupEvent, lookupEventType);
         }
 
         private async Task LogDatabaseCheckStart(string source, string database)
@@ -274,7 +274,7 @@ namespace Renvivik.Updater.Database.GARRALIA
             LookupEventTypeModel lookupEventType = _systemManager.FindEventType("Information");
             LookupEventModel lookupEvent = _systemManager.FindEvent("Started");
 
-            await CreateLogRecord(txt, source, null, null, LogLevel.Info, lookupEvent, lookupEventType);
+            await CreateLogRecord(txt, source, null, null, LogLevel.Information, lookupEvent, lookupEventType);
         }
 
         private async Task LogDatabaseCheckFinish(string source, string database)
@@ -286,7 +286,7 @@ namespace Renvivik.Updater.Database.GARRALIA
             LookupEventTypeModel lookupEventType = _systemManager.FindEventType("Information");
             LookupEventModel lookupEvent = _systemManager.FindEvent("JobSuccess");
 
-            await CreateLogRecord(txt, source, null, null, LogLevel.Info, lookupEvent, lookupEventType);
+            await CreateLogRecord(txt, source, null, null, LogLevel.Information, lookupEvent, lookupEventType);
         }
 
         private async Task LogFailed()
@@ -310,7 +310,7 @@ namespace Renvivik.Updater.Database.GARRALIA
             LookupEventTypeModel lookupEventType = _systemManager.FindEventType("Information");
             LookupEventModel lookupEvent = _systemManager.FindEvent("JobSuccess");
 
-            await CreateLogRecord(txt, "Update", null, null, LogLevel.Info, lookupEvent, lookupEventType);
+            await CreateLogRecord(txt, "Update", null, null, LogLevel.Information, lookupEvent, lookupEventType);
         }
 
         private async Task HandleError(string source, System.Exception err)
@@ -323,7 +323,7 @@ namespace Renvivik.Updater.Database.GARRALIA
 
         // May not have _environment created on calling... hence need to load this (unlike other types of updaters)
 
-        private async Task CreateLogRecord(string message, string source = null, object oldValue = null, object newValue = null, LogLevel level = LogLevel.Info, LookupEventModel lookupEvent = null, LookupEventTypeModel lookupEventType = null, bool writeToDatabase = false)
+        private async Task CreateLogRecord(string message, string source = null, object oldValue = null, object newValue = null, LogLevel level = LogLevel.Information, LookupEventModel lookupEvent = null, LookupEventTypeModel lookupEventType = null, bool writeToDatabase = false)
         {
             await _systemManager.CreateLogRecord(source != null ? source : "Database updater", message, oldValue, newValue, _updaterParams.EnvironmentId, level, lookupEvent, lookupEventType, writeToDatabase);
         }
@@ -438,14 +438,14 @@ namespace Renvivik.Updater.Database.GARRALIA
                         throw new DatabaseException(errorMsg);
                     }
 
-                    await CreateLogRecord($"{_environment.Name}: {databaseName} Using SQL authentication for database patching", null, null, null, LogLevel.Info);
+                    await CreateLogRecord($"{_environment.Name}: {databaseName} Using SQL authentication for database patching", null, null, null, LogLevel.Information);
                     patcherArguments = $"/SERVERNAME={_databaseServer} /DBNAMES={databaseName} /LOGINUSERNAME={productDetails.SQLUserName} /LOGINPASSWORD={productDetails.SQLUserPassword} /FASTPATCHING=0 /SUPPORTDB2CLOUD=1 /BACKUP=N";
                     loggedArguments = $"/SERVERNAME={_databaseServer} /DBNAMES={databaseName} /LOGINUSERNAME={productDetails.SQLUserName} /LOGINPASSWORD=******** /FASTPATCHING=0 /SUPPORTDB2CLOUD=1 /BACKUP=N";
                 }
                 else
                 {
                     // Windows Integrated Authentication for on-premise environments
-                    await CreateLogRecord($"{_environment.Name}: {databaseName} Using Windows authentication for database patching", null, null, null, LogLevel.Info);
+                    await CreateLogRecord($"{_environment.Name}: {databaseName} Using Windows authentication for database patching", null, null, null, LogLevel.Information);
                     patcherArguments = $"/SERVERNAME={_databaseServer} /DBNAMES={databaseName} /LOGINTRUSTEDAUTH=Y /FASTPATCHING=0 /SUPPORTDB2CLOUD=0 /BACKUP=N";
                     loggedArguments = patcherArguments;
                 }
@@ -468,7 +468,7 @@ namespace Renvivik.Updater.Database.GARRALIA
                 else
                 {
                     string txt = _environment.Name + ": " + databaseName + " patching completed successfully";
-                    await CreateLogRecord(txt, null, null, null, LogLevel.Info);
+                    await CreateLogRecord(txt, null, null, null, LogLevel.Information);
                 }
             }
 
@@ -561,7 +561,7 @@ namespace Renvivik.Updater.Database.GARRALIA
             LookupEventTypeModel lookupEventType = _systemManager.FindEventType("Information");
             LookupEventModel lookupEvent = _systemManager.FindEvent("JobInProgress");
 
-            await CreateLogRecord(txt, "Hotfix database", null, null, LogLevel.Info, lookupEvent, lookupEventType);
+            await CreateLogRecord(txt, "Hotfix database", null, null, LogLevel.Information, lookupEvent, lookupEventType);
         }
 
         private async Task<string> HotfixDatabases()

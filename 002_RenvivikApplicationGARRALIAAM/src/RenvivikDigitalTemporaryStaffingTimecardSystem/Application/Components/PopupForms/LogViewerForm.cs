@@ -71,7 +71,7 @@ namespace Renvivik.Application.GARRALIA
         }
 
         private async Task CreateLogRecord(string message, object oldValue = null, object newValue = null,
-            string environmentId = null, LogLevel level = LogLevel.Info, LookupEventModel lookupEvent = null,
+            string environmentId = null, LogLevel level = LogLevel.Information, LookupEventModel lookupEvent = null,
             bool writeToDatabase = false)
         {
             await _systemManager.CreateLogRecord("Environment Add / Edit Form", message, oldValue, newValue, environmentId,
