@@ -199,6 +199,7 @@ namespace Renvivik.Manager.GARRALIA
                     }
                     else
                     {
+                        Directory.CreateDirectory(Path.GetDirectoryName(entryPath));
                         entry.ExtractToFile(entryPath);
                     }
                 }
