@@ -2,9 +2,12 @@
 // packages carry. These machines have no SQL Server, so it patches nothing: it takes the patcher's arguments
 // (/SERVERNAME= /DBNAMES= /LOGINTRUSTEDAUTH=Y or /LOGINUSERNAME= /LOGINPASSWORD=, ...), writes what it was asked
 // to do to PatchLog/<timestamp>/DatabasePatcher.log in its working folder and on standard output, and exits 0.
+// The password is shown as its SHA-256, never as itself.
 using System;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace Renvivik.Stubs.DatabasePatcher
 {
@@ -12,8 +15,10 @@ namespace Renvivik.Stubs.DatabasePatcher
     {
         private static int Main(string[] args)
         {
-            // the password is never written
-            var shown = args.Select(arg => arg.StartsWith("/LOGINPASSWORD=", StringComparison.OrdinalIgnoreCase) ? "/LOGINPASSWORD=********" : arg);
+            const string password = "/LOGINPASSWORD=";
+            var shown = args.Select(arg => arg.StartsWith(password, StringComparison.OrdinalIgnoreCase)
+                ? password + "sha256:" + string.Concat(SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(arg.Substring(password.Length))).Select(b => b.ToString("x2")))
+                : arg);
             var text = "Database patcher asked to patch: " + string.Join(" ", shown);
             var logFolder = Path.Combine(Directory.GetCurrentDirectory(), "PatchLog", DateTime.Now.ToString("yyyyMMddHHmmssfff"));
             Directory.CreateDirectory(logFolder);

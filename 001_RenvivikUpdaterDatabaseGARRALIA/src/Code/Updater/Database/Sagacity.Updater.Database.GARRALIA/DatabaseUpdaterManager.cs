@@ -580,6 +580,10 @@ namespace Renvivik.Updater.Database.GARRALIA
 
             List<Action> patcherActions = new List<Action>();
             var databases = _renvivikDatabases.Split(';');
+            ParallelOptions options = new ParallelOptions
+            {
+                MaxDegreeOfParallelism = MAX_ALLOWED_CONCURRENT_TASKS
+            };
 
             foreach (string filepath in filepaths)
             {
@@ -605,16 +609,13 @@ namespace Renvivik.Updater.Database.GARRALIA
                         throw new FileException(txt);
                     }
 
-                    patcherActions.Add(new Action(async () => await PatchAndCleanup(productFolder, database)));
+                    patcherActions.Add(new Action(() => PatchAndCleanup(productFolder, database).Wait()));
                 }
+
+                Parallel.Invoke(options, patcherActions.ToArray());
+                patcherActions.Clear();
             }
 
-            ParallelOptions options = new ParallelOptions
-            {
-                MaxDegreeOfParallelism = MAX_ALLOWED_CONCURRENT_TASKS
-            };
-
-            Parallel.Invoke(options, patcherActions.ToArray());
             return result;
         }
 
@@ -687,7 +688,7 @@ namespace Renvivik.Updater.Database.GARRALIA
             // Find latest backup in folders.
             // Default to the organisation's backup path.
 
-            var timeStampOrdered = Directory.EnumerateDirectories(_organisation.BackupPath).OrderByDescending(dirName => dirName);
+            var timeStampOrdered = Directory.EnumerateDirectories(Path.Combine(_organisation.BackupPath, _sanitisedEnvironmentName)).OrderByDescending(dirName => dirName);
             string restoreFile = "";
 
             foreach (string timeStamp in timeStampOrdered)
