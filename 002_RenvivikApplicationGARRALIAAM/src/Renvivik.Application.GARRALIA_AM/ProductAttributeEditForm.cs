@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Threading.Tasks;
+using MetroFramework;
 using MetroFramework.Controls;
 using Renvivik.Manager.GARRALIA;
 using Renvivik.Model.GARRALIA;
@@ -13,6 +14,8 @@ using Renvivik.Utilities.GARRALIA;
 
 namespace Renvivik.Application.GARRALIA
 {
+    using Exception = System.Exception;
+
     public partial class ProductAttributeEditForm : MetroFramework.Forms.MetroForm
     {
         private DirtyTracker _dirtyTracker;

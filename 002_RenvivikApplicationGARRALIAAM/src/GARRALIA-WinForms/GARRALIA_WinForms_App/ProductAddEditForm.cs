@@ -11,6 +11,8 @@ using System.Windows.Forms;
 
 namespace Renvivik.Application.GARRALIA
 {
+    using Exception = System.Exception;
+
     public partial class ProductAddEditForm : MetroFramework.Forms.MetroForm
     {
         private DirtyTracker _dirtyTracker;

@@ -10,6 +10,8 @@ using Renvivik.Utilities.GARRALIA;
 
 namespace Renvivik.Application.GARRALIA
 {
+    using Exception = System.Exception;
+
     public partial class OrganisationEditForm : MetroFramework.Forms.MetroForm
     {
         private DirtyTracker _dirtyTracker;

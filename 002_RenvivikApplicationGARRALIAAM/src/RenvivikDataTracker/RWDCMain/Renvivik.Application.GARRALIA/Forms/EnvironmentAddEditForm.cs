@@ -10,6 +10,8 @@ using System.Windows.Forms;
 
 namespace Renvivik.Application.GARRALIA
 {
+    using Exception = System.Exception;
+
     public partial class EnvironmentAddEditForm : MetroForm
     {
         private DirtyTracker _dirtyTracker;

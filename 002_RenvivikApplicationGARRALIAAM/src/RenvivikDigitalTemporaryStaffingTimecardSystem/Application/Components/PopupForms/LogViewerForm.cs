@@ -13,6 +13,8 @@ using Renvivik.Model.GARRALIA;
 
 namespace Renvivik.Application.GARRALIA
 {
+    using Exception = System.Exception;
+
     public partial class LogViewerForm : MetroForm
     {
         private readonly SystemManager _systemManager;
