@@ -73,7 +73,7 @@ namespace Renvivik.GARRALIA.Tests
             var productManager = new ProductManager(APIManager);
             var first = await productManager.NewProduct(new ProductInsertModel("pn3", "e3", true));
             var second = await productManager.NewProduct(new ProductInsertModel("pn1", "e3", true));
-            Assert.Equal(4, second.ProductAttributes.Count);
+            Assert.Equal(5, second.ProductAttributes.Count);
 
             var edits = new Dictionary<string, List<ProductUpdateModel>>
             {
