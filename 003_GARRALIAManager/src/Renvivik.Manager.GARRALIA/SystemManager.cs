@@ -11,7 +11,6 @@ namespace Renvivik.Manager.GARRALIA
     public class SystemManager
     {
         private List<LookupEventModel> _lookupEvents;
-        private List<LookupEventTypeModel> _lookupEventTypes;
 
         #region Properties
 
@@ -40,7 +39,6 @@ namespace Renvivik.Manager.GARRALIA
 
         public void SetLookupEventTypes(List<LookupEventTypeModel> lookupEventTypes)
         {
-            _lookupEventTypes = lookupEventTypes;
             LoggingManager.SetLookupEventTypes(lookupEventTypes);
         }
 
@@ -51,7 +49,7 @@ namespace Renvivik.Manager.GARRALIA
 
         public LookupEventTypeModel? FindEventType(string description)
         {
-            return _lookupEventTypes?.Find(e => e.Description.Equals(description, StringComparison.OrdinalIgnoreCase));
+            return LoggingManager.LookupEventTypes?.Find(e => e.Description.Equals(description, StringComparison.OrdinalIgnoreCase));
         }
 
         public async Task CreateLogRecord(string source, string message, object? oldValue = null, object? newValue = null,
