@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -219,6 +220,12 @@ namespace Renvivik.GARRALIA.Tests
         {
             await SystemManager.CreateLogRecord("Log viewer test", "Viewer database entry", "old", "new", "e1", LogLevel.Warning, writeToDatabase: true);
             await SystemManager.CreateLogRecord("Log viewer test", "Viewer local entry", null, new { path = "/srv" }, "e1");
+            SystemManager.SetLookupEventTypes(await new LookupEventTypeManager(APIManager).GetLookupEventTypes());
+            foreach (var level in new[] { LogLevel.Error, LogLevel.Warning })
+            {
+                await SystemManager.CreateLogRecord("Log viewer test", "Viewer p3 " + level, environmentId: "e1", level: level,
+                    lookupEventType: SystemManager.FindEventType(level.ToString()), writeToDatabase: true);
+            }
             Run(() =>
             {
                 var form = Show(new LogViewerForm(SystemManager, "e1"));
@@ -226,7 +233,18 @@ namespace Renvivik.GARRALIA.Tests
                 var localLogs = Find<DataGridView>(form, "LocalLogsDataGridView");
                 WaitFor(() => databaseLogs.Rows.Count > 0 && localLogs.Rows.Count > 0);
 
-                Find<TextBox>(form, "DatabaseLogsDescriptionAndOldNewValuesFilter").Text = "viewer database";
+                // searches in a row each filter the logs: a type with text keeps to that type; no type lists logs without one
+                var databaseText = Find<TextBox>(form, "DatabaseLogsDescriptionAndOldNewValuesFilter");
+                var databaseType = Find<ComboBox>(form, "DatabaseLogsEventTypeFilter");
+                databaseText.Text = "viewer p3";
+                databaseType.SelectedItem = "Error";
+                Find<Button>(form, "DatabaseLogsSearchButton").PerformClick();
+                Assert.Equal(new[] { "Viewer p3 Error" }, databaseLogs.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["DatabaseLogGridDescription"].Value));
+                databaseText.Text = "";
+                databaseType.SelectedIndex = -1;
+                Find<Button>(form, "DatabaseLogsSearchButton").PerformClick();
+                Assert.Equal(Field<List<LogModel>>(form, "_databaseLogs").Count, databaseLogs.Rows.Count);
+                databaseText.Text = "viewer database";
                 Find<Button>(form, "DatabaseLogsSearchButton").PerformClick();
                 Assert.Equal(new[] { "Viewer database entry" }, databaseLogs.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["DatabaseLogGridDescription"].Value));
 
@@ -234,6 +252,10 @@ namespace Renvivik.GARRALIA.Tests
                 Find<ComboBox>(form, "LocalLogsEventTypeFilter").SelectedItem = "Information";
                 Find<Button>(form, "LocalLogsSearchButton").PerformClick();
                 Assert.Equal(new[] { "Viewer local entry" }, localLogs.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["LocalLogViewDescription"].Value));
+                Find<TextBox>(form, "LocalLogsDescriptionAndOldNewValuesFilter").Text = "viewer p3";
+                Find<ComboBox>(form, "LocalLogsEventTypeFilter").SelectedItem = "Error";
+                Find<Button>(form, "LocalLogsSearchButton").PerformClick();
+                Assert.Equal(new[] { "Viewer p3 Error" }, localLogs.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["LocalLogViewDescription"].Value));
 
                 Find<DateTimePicker>(form, "DatabaseLogsStartDatePicker").Value = DateTime.Now.AddDays(2);
                 Find<Button>(form, "DatabaseLogsSearchButton").PerformClick();

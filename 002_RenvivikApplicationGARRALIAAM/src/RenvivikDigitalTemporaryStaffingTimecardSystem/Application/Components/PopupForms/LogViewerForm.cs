@@ -203,20 +203,22 @@ namespace Renvivik.Application.GARRALIA
             string levelFilterValue = DatabaseLogsEventTypeFilter?.SelectedItem?.ToString();
 
             BindingSource filteredDataBindingSource = new BindingSource();
-            filteredDataBindingSource.DataSource = DatabaseLogsDataGridView.DataSource;
+            // the logs table that FillDatabaseLogGrid bound, not the previous search's binding source
+            filteredDataBindingSource.DataSource = (DatabaseLogsDataGridView.DataSource as BindingSource)?.DataSource ??
+                DatabaseLogsDataGridView.DataSource;
 
             StringBuilder filterStringBuilder = new StringBuilder();
             filterStringBuilder.Append(GetDatabaseLogsStartAndEndDatesFilterPattern(startDate, endDate));
 
-            if (levelFilterValue != "")
+            if (!string.IsNullOrEmpty(levelFilterValue))
             {
                 filterStringBuilder.Append(" AND " + GetDatabaseLogsEventTypeFilterPattern(levelFilterValue));
             }
 
             if (descriptionAndOldNewValuesFilterValue != "")
             {
-                filterStringBuilder.Append(" AND " +
-                    GetDatabaseLogsDescriptionAndOldNewValuesFilterPattern(descriptionAndOldNewValuesFilterValue));
+                filterStringBuilder.Append(" AND (" +
+                    GetDatabaseLogsDescriptionAndOldNewValuesFilterPattern(descriptionAndOldNewValuesFilterValue) + ")");
             }
 
             filteredDataBindingSource.Filter = filterStringBuilder.ToString();
@@ -267,20 +269,22 @@ namespace Renvivik.Application.GARRALIA
             string levelFilterValue = LocalLogsEventTypeFilter?.SelectedItem?.ToString();
 
             BindingSource filteredDataBindingSource = new BindingSource();
-            filteredDataBindingSource.DataSource = LocalLogsDataGridView.DataSource;
+            // the logs table that FillLocalLogGrid bound, not the previous search's binding source
+            filteredDataBindingSource.DataSource = (LocalLogsDataGridView.DataSource as BindingSource)?.DataSource ??
+                LocalLogsDataGridView.DataSource;
 
             StringBuilder filterStringBuilder = new StringBuilder();
             filterStringBuilder.Append(GetLocalLogsStartAndEndDatesFilterPattern(startDate, endDate));
 
-            if (levelFilterValue != "")
+            if (!string.IsNullOrEmpty(levelFilterValue))
             {
                 filterStringBuilder.Append(" AND " + GetLocalLogsLevelFilterPattern(levelFilterValue));
             }
 
             if (descriptionAndOldNewValuesFilterValue != "")
             {
-                filterStringBuilder.Append(" AND " +
-                    GetLocalLogsDescriptionAndOldNewValuesFilterPattern(descriptionAndOldNewValuesFilterValue));
+                filterStringBuilder.Append(" AND (" +
+                    GetLocalLogsDescriptionAndOldNewValuesFilterPattern(descriptionAndOldNewValuesFilterValue) + ")");
             }
 
             filteredDataBindingSource.Filter = filterStringBuilder.ToString();
