@@ -88,8 +88,13 @@ namespace MetroFramework.Controls
         public MetroTextBoxSize FontSize { get; set; } = MetroTextBoxSize.Small;
     }
 
+    // Metro's combo box takes no typed text: the user only picks one of its items
     public class MetroComboBox : ComboBox
     {
+        public MetroComboBox()
+        {
+            DropDownStyle = ComboBoxStyle.DropDownList;
+        }
     }
 
     public class MetroCheckBox : CheckBox
