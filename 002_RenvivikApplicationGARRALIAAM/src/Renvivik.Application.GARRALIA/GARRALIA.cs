@@ -119,7 +119,7 @@ namespace Renvivik.Application.GARRALIA
 
         #region Buttons
 
-        // Opens a dialog, then refreshes the list it may have changed
+        // Opens a dialog, then refreshes the list it may have changed (the log viewer changes none)
         private async Task ShowDialogAndRefresh(string source, Form dialog, Func<Task> refresh)
         {
             await RunAndHandleError(source, async () =>
@@ -159,7 +159,7 @@ namespace Renvivik.Application.GARRALIA
         {
             if (SelectedEnvironment != null)
             {
-                await ShowDialogAndRefresh("View logs", new LogViewerForm(_systemManager, SelectedEnvironment.Id), FillProducts);
+                await ShowDialogAndRefresh("View logs", new LogViewerForm(_systemManager, SelectedEnvironment.Id), () => Task.CompletedTask);
             }
         }
 
