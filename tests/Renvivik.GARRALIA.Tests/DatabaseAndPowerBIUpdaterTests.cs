@@ -90,9 +90,12 @@ namespace Renvivik.GARRALIA.Tests
         public async Task PackageWithoutThePatcherFailsTheRun()
         {
             await Prepare();
+            var productManager = new ProductManager(_api.SystemManager.APIManager);
+            await productManager.EditProductRelease(new ProductUpdateReleaseModel("p1", 1));
             Package("DBPatcher-2026.2.nupkg", withPatcher: false);
             Assert.NotEqual(0, Run("e1", "upgrade").ExitCode);
             Assert.Contains("DBPatcher: Database patcher failed", ErrorText);
+            Assert.Equal(1, (await productManager.GetProduct("p1")).ReleaseId);
             var logs = await _api.SystemManager.LoggingManager.GetEnvironmentDatabaseLogs("e1");
             Assert.Contains(logs, l => l.Description.StartsWith("Error in DBPatcher: Unable to patch and cleanup NorthwindMain"));
         }
@@ -108,6 +111,11 @@ namespace Renvivik.GARRALIA.Tests
 
             Directory.CreateDirectory(Path.Combine(backupFolder, "DBPatcher"));
             File.WriteAllText(Path.Combine(backupFolder, "DBPatcher", "NorthwindMain_backup_20261201090000.bak"), "backup");
+            // each of the product's databases needs its own backup
+            Assert.NotEqual(0, Run("e1", "rollback").ExitCode);
+            Assert.Contains("DBPatcher: Unable to find a restore file", ErrorText);
+
+            File.WriteAllText(Path.Combine(backupFolder, "DBPatcher", "NorthwindArchive_backup_20261201090000.bak"), "backup");
             var (exitCode, _, log) = Run("e1", "rollback");
             Assert.NotEqual(0, exitCode);
             Assert.DoesNotContain("Unable to find a restore file", ErrorText);

@@ -113,7 +113,7 @@ namespace Renvivik.Updater.Database.GARRALIA
                 query.AppendLine("IF(SELECT");
                 query.AppendLine("     COUNT(sp.name)");
                 query.AppendLine("   FROM sys.server_role_members sr");
-                query.AppendLine("   INNER JOIN sys.server_principals ssp ON sr.role_principal_id = ssp.sid");
+                query.AppendLine("   INNER JOIN sys.server_principals ssp ON sr.role_principal_id = ssp.principal_id");
                 query.AppendLine("   INNER JOIN sys.server_principals sp ON sr.member_principal_id = sp.principal_id");
                 query.AppendLine("   WHERE ssp.name = 'sysadmin'");
                 query.AppendLine("     AND sp.name = @username) > 0");
@@ -635,12 +635,13 @@ namespace Renvivik.Updater.Database.GARRALIA
 
         private void RollbackDatabase()
         {
-            // Determine latest backup file for databases and restore.
+            // Determine latest backup file for each database and restore.
             // Default to the organisation's backup path.
 
-            var restoreFile = FindRestoreFile();
+            var databases = _renvivikDatabases.Split(';');
+            var restoreFiles = databases.Select(FindRestoreFile).ToList();
 
-            if (StringX.IIsNullOrEmpty(restoreFile))
+            if (restoreFiles.Any(restoreFile => StringX.IIsNullOrEmpty(restoreFile)))
             {
                 string txt = _updaterParams.ProductName + ": Unable to find a restore file";
                 throw new FileException(txt);
@@ -660,12 +661,22 @@ namespace Renvivik.Updater.Database.GARRALIA
 
                 using (dbConn.Connection)
                 {
-                    SqlCommand command = new SqlCommand(query.ToString(), dbConn.Connection);
-                    command.Parameters.AddWithValue("@database", _renvivikDatabases);
-                    command.Parameters.AddWithValue("@restoreFile", restoreFile);
-
                     dbConn.Connection.Open();
-                    command.ExecuteNonQuery();
+
+                    for (var i = 0; i < databases.Length; i++)
+                    {
+                        SqlCommand command = new SqlCommand(query.ToString(), dbConn.Connection)
+                        {
+                            // 30 mins = 1800
+
+                            CommandTimeout = 1800
+                        };
+
+                        command.Parameters.AddWithValue("@database", databases[i]);
+                        command.Parameters.AddWithValue("@restoreFile", restoreFiles[i]);
+
+                        command.ExecuteNonQuery();
+                    }
                 }
             }
             catch (System.Exception ex)
@@ -683,9 +694,9 @@ namespace Renvivik.Updater.Database.GARRALIA
             }
         }
 
-        private string FindRestoreFile()
+        private string FindRestoreFile(string database)
         {
-            // Find latest backup in folders.
+            // Find latest backup of the database in folders.
             // Default to the organisation's backup path.
 
             var timeStampOrdered = Directory.EnumerateDirectories(Path.Combine(_organisation.BackupPath, _sanitisedEnvironmentName)).OrderByDescending(dirName => dirName);
@@ -701,8 +712,8 @@ namespace Renvivik.Updater.Database.GARRALIA
                 {
                     // Is any backup in the product's folder?
 
-                    var backupOrdered = Directory.EnumerateFiles(productFolder).OrderByDescending(filename => filename);
-                    restoreFile = backupOrdered.First();
+                    var backupOrdered = Directory.EnumerateFiles(productFolder, database + "_backup_*").OrderByDescending(filename => filename);
+                    restoreFile = backupOrdered.FirstOrDefault();
                     break;
                 }
             }
@@ -811,6 +822,7 @@ namespace Renvivik.Updater.Database.GARRALIA
             {
                 string message = _updaterParams.ProductName + ": Unable to upgrade";
                 await HandleError(message, ex);
+                throw;
             }
         }
 
