@@ -59,6 +59,9 @@ namespace Renvivik.GARRALIA.Tests
             Assert.Equal(0, exitCode);
             Assert.Contains("/SERVERNAME=127.0.0.1 /DBNAMES=NorthwindMain /LOGINTRUSTEDAUTH=Y", output);
             Assert.Contains("/SERVERNAME=127.0.0.1 /DBNAMES=NorthwindArchive /LOGINTRUSTEDAUTH=Y", output);
+            // the patchers' log records, written at once, are all kept
+            Assert.Contains("NorthwindMain Using Windows authentication", log);
+            Assert.Contains("NorthwindArchive Using Windows authentication", log);
             Assert.Empty(Directory.GetDirectories(Path.Combine(organisation.WorkingPath, "Northwind Live")));
             Assert.Contains("DBPatcher: environment Northwind Live upgrade successfully completed", log);
             Assert.Equal(2, (await new ProductManager(_api.SystemManager.APIManager).GetProduct("p1")).ReleaseId);
@@ -97,7 +100,7 @@ namespace Renvivik.GARRALIA.Tests
             Assert.Contains("DBPatcher: Database patcher failed", ErrorText);
             Assert.Equal(1, (await productManager.GetProduct("p1")).ReleaseId);
             var logs = await _api.SystemManager.LoggingManager.GetEnvironmentDatabaseLogs("e1");
-            Assert.Contains(logs, l => l.Description.StartsWith("Error in DBPatcher: Unable to patch and cleanup NorthwindMain"));
+            Assert.Contains(logs, l => l.Description.StartsWith("Error in DBPatcher: Unable to patch and cleanup NorthwindMain") && l.EventTypeDescription == "Error");
         }
 
         [Fact]

@@ -20,6 +20,9 @@ namespace Renvivik.Manager.GARRALIA
         private string _logFolderName;
         private string _logFileName;
 
+        // one writer at a time: records written at once would overwrite each other
+        private static readonly object _logFileLock = new object();
+
         private void SetLogFilename()
         {
             _logFolderName = Directory.GetCurrentDirectory() + "\\logs";
@@ -105,18 +108,19 @@ namespace Renvivik.Manager.GARRALIA
 
             var encodedText = Encoding.Unicode.GetBytes(json + "\r\n");
 
-            using (var fs = new FileStream(LogFilePath, FileMode.Append, FileAccess.Write, FileShare.Write, 1,
-                             true))
+            lock (_logFileLock)
             {
-                fs.Write(encodedText, 0, encodedText.Length);
+                using (var fs = new FileStream(LogFilePath, FileMode.Append, FileAccess.Write, FileShare.Write, 1,
+                                 true))
+                {
+                    fs.Write(encodedText, 0, encodedText.Length);
+                }
             }
 
             if (writeToDatabase || level >= LogLevel.Error)
             {
-                var eventLookupType = lookupEventType != null
-                    ? LookupEventTypes.Find(ev => ev.Description.ToLower()
-                        .Equals(level.ToString().ToLower()))
-                    : null;
+                var eventLookupType = lookupEventType ?? LookupEventTypes?.Find(ev => ev.Description.ToLower()
+                        .Equals(level.ToString().ToLower()));
 
                 var databaseLogEntry = new DatabaseLogEntryModel(lookupEvent?.Id, eventLookupType?.Id, message,
                     oldValue, newValue, environmentId, _userId);

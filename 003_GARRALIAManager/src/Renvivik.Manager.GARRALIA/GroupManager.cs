@@ -64,6 +64,11 @@ namespace Renvivik.Manager.GARRALIA
         {
             var universalLogon = await GetUniversalLogon(id);
 
+            if (universalLogon == null)
+            {
+                throw new GroupException("Universal logon not found");
+            }
+
             using (SqlCommand command = new SqlCommand(
                 @"
         UPDATE dbo.UniversalLoginSettings
