@@ -122,11 +122,10 @@ namespace Renvivik.Updater.Application.GARRALIA
         /// </summary>
         /// <param name="paths">list of paths</param>
         /// <param name="index">index</param>
+        /// <param name="dateString">the backup's folder, one for all its paths</param>
         /// <returns>backup folder path</returns>
-        private string GetBackupPath(string[] paths, int index)
+        private string GetBackupPath(string[] paths, int index, string dateString)
         {
-            var dateString = DateTime.Now.ToString("yyyyMMddHHmm").ToLower();
-
             var retString = Path.Combine(_organisation.BackupPath, _sanitisedEnvironmentName, dateString,
                 paths.Length == 1 ? _updaterParams.ProductName : $"{_updaterParams.ProductName}_{index+1}"
         );
@@ -157,11 +156,12 @@ namespace Renvivik.Updater.Application.GARRALIA
             {
 
                 var paths = _productPaths.AttributeValue.Split(';');
+                var dateString = DateTime.Now.ToString("yyyyMMddHHmm").ToLower();
 
                 for(var i = 0; i < paths.Length; i++)
                 {
                     var sourceDirectory = paths[i];
-                    var backupFolder =  GetBackupPath(paths, i);
+                    var backupFolder =  GetBackupPath(paths, i, dateString);
                     if (!Directory.Exists(backupFolder))
                     {
                         Directory.CreateDirectory(backupFolder);
