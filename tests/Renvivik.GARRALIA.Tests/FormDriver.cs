@@ -88,9 +88,9 @@ namespace Renvivik.GARRALIA.Tests
         public static void Call(object form, string handler, params object[] args) =>
             form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
 
-        // Answers each modal window (message box or dialog) that shows, by clicking its button with that text;
+        // Answers each modal window (message box or dialog) that shows, up to times, by clicking its button with that text;
         // each window is first handed to look, and its caption kept
-        public static List<string> Answer(string button, Action<Form> look = null)
+        public static List<string> Answer(string button, Action<Form> look = null, int times = int.MaxValue)
         {
             var captions = new List<string>();
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
@@ -101,7 +101,7 @@ namespace Renvivik.GARRALIA.Tests
                 {
                     var target = AllControls(form).OfType<Button>()
                         .FirstOrDefault(b => b.Text.Replace("&", "") == button);
-                    if (target != null)
+                    if (target != null && captions.Count < times)
                     {
                         captions.Add(form.Text);
                         look?.Invoke(form);

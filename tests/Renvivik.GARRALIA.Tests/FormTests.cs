@@ -42,6 +42,16 @@ namespace Renvivik.GARRALIA.Tests
             WaitFor(() => form.IsDisposed || !form.Visible);
         }
 
+        // Yes to the close question, with a save that fails, keeps the form open with its changes
+        private static void SaveOnCloseFails(Form form, Func<bool> failed)
+        {
+            var saves = Answer("Yes", times: 1);
+            form.Close();
+            WaitFor(() => saves.Count == 1 && failed());
+            Application.DoEvents();
+            Assert.True(form.Visible);
+        }
+
         [Fact]
         public void MainWindowListsOrganisationsEnvironmentsAndProductsAndRefusesWithoutToken()
         {
@@ -102,6 +112,10 @@ namespace Renvivik.GARRALIA.Tests
                 Find<Button>(form, "FormSaveButton").PerformClick();
                 WaitFor(() => errors.Count == 1);
                 Assert.Equal(newPath, Result(organisationManager.GetOrganisation("o2")).BackupPath);
+                // an organisation the API no longer has
+                backupPath.Text = newPath + "-gone";
+                form._organisation = new OrganisationModel("o404", "Gone", "g1", null, newPath, newPath, null, DateTime.Now, null, DateTime.Now, 0);
+                SaveOnCloseFails(form, () => errors.Count == 2);
 
                 var questions = Answer("No");
                 form.Close();
@@ -140,6 +154,7 @@ namespace Renvivik.GARRALIA.Tests
                 Application.DoEvents();
                 Assert.True(form.Visible);
                 Assert.Equal("You must provide a name", Field<ErrorProvider>(form, "errorProvider").GetError(name));
+                SaveOnCloseFails(form, () => true);
                 var questions = Answer("No");
                 form.Close();
                 WaitFor(() => form.IsDisposed);
@@ -170,6 +185,15 @@ namespace Renvivik.GARRALIA.Tests
                 Save(form);
                 Assert.True(Result(productManager.GetProduct(added.Id)).BackupFlag);
                 Result(productManager.DeleteProduct(added.Id));
+
+                // a product the API no longer has
+                form = Show(new ProductAddEditForm(SystemManager, "e3") { _product = added });
+                WaitFor(() => Find<ComboBox>(form, "ProductNamesComboBox").SelectedIndex == 0);
+                Find<CheckBox>(form, "BackupCheckBox").Checked = true;
+                var errors = Answer("OK");
+                SaveOnCloseFails(form, () => errors.Count == 1);
+                Answer("No");
+                form.Close();
             });
         }
 
@@ -193,12 +217,17 @@ namespace Renvivik.GARRALIA.Tests
 
                 form = Show(new ProductAttributeEditForm(SystemManager) { _product = Result(productManager.GetProduct("p1")) });
                 WaitFor(() => form.Controls.Find("textBox_$p1-a2", true).Any());
+                // a password that is not mandatory still has to match its confirmation
+                Find<MetroTextBox>(form, "password_$p1-a4").Text = "New-Pa55";
+                Assert.False(form.ValidateChildren());
+                Assert.Equal("Passwords do not match", Field<ErrorProvider>(form, "errorProvider").GetError(Find<MetroTextBox>(form, "confirm_$p1-a4")));
                 var databases = Find<MetroTextBox>(form, "textBox_$p1-a2");
                 databases.Text = "";
                 Find<Button>(form, "FormSaveButton").PerformClick();
                 Application.DoEvents();
                 Assert.True(form.Visible);
                 Assert.Equal("You must provide a value", Field<ErrorProvider>(form, "errorProvider").GetError(databases));
+                SaveOnCloseFails(form, () => true);
                 Answer("No");
                 form.Close();
 

@@ -78,14 +78,15 @@ namespace Renvivik.Application.GARRALIA
         {
             if (_dirtyTracker.IsDirty)
             {
-                await CreateLogRecord("Dirty product attribute form closing", null, null, null, LogLevel.Warning);
                 DialogResult result = MessageBox.Show(@"Data has been changed. Do you want to save changes?", @"Data changed", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
+                // the close goes ahead or stops on e.Cancel as it stands at the first await
+                e.Cancel = result != DialogResult.No;
+                await CreateLogRecord("Dirty product attribute form closing", null, null, null, LogLevel.Warning);
                 switch (result)
                 {
                     case DialogResult.Yes:
                         await CreateLogRecord("Dirty product attribute form closing - save result", null, null, null, LogLevel.Warning);
                         await SaveData();
-                        e.Cancel = false;
                         break;
                     case DialogResult.No:
                         await CreateLogRecord("Dirty product attribute form closing - abandon changes", null, null, null, LogLevel.Warning);
@@ -257,9 +258,9 @@ namespace Renvivik.Application.GARRALIA
                 MetroLabel mandatoryLabel_cpwd = MandatoryLabel($"confirmPasswordMandatoryLabel_{attribute.Id}");
                 flowPanel_cpwd.Controls.Add(mandatoryLabel_cpwd);
                 metroTextBox_cpwd.Validating += ValidateFieldNotEmpty;
-                //--- Add confirm password validation check
-                metroTextBox_cpwd.Validating += ValidatePasswordsMatch;
             }
+            //--- Add confirm password validation check
+            metroTextBox_cpwd.Validating += ValidatePasswordsMatch;
             flowPanel.Controls.Add(flowPanel_cpwd);
             return flowPanel;
         }

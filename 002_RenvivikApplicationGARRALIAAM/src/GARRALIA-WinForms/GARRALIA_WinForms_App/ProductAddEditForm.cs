@@ -119,16 +119,17 @@ namespace Renvivik.Application.GARRALIA
         {
             if (_dirtyTracker.IsDirty == true)
             {
-                await CreateLogRecord("Dirty product form closing", environmentId: _environmentId, level: LogLevel.Warning);
-
                 DialogResult result = MessageBox.Show("Data has been changed. Do you want to save changes?", "Data changed", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
+                // the close goes ahead or stops on e.Cancel as it stands at the first await
+                e.Cancel = result != DialogResult.No;
+
+                await CreateLogRecord("Dirty product form closing", environmentId: _environmentId, level: LogLevel.Warning);
 
                 switch (result)
                 {
                     case DialogResult.Yes:
                         await CreateLogRecord("Dirty product form closing - save result", environmentId: _environmentId, level: LogLevel.Warning);
                         await SaveData();
-                        e.Cancel = false;
                         break;
                     case DialogResult.No:
                         await CreateLogRecord("Dirty product form closing - abandon changes", environmentId: _environmentId, level: LogLevel.Warning);

@@ -38,14 +38,15 @@ namespace Renvivik.Application.GARRALIA
         {
             if (_dirtyTracker.IsDirty)
             {
-                await CreateLogRecord("Dirty organisation form closing", level: LogLevel.Warning);
                 DialogResult result = MessageBox.Show("Data has been changed. Do you want to save changes?", "Data changed", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
+                // the close goes ahead or stops on e.Cancel as it stands at the first await
+                e.Cancel = result != DialogResult.No;
+                await CreateLogRecord("Dirty organisation form closing", level: LogLevel.Warning);
                 switch (result)
                 {
                     case DialogResult.Yes:
                         await CreateLogRecord("Dirty organisation form closing - save result", level: LogLevel.Warning);
                         await SaveData();
-                        e.Cancel = false;
                         break;
                     case DialogResult.No:
                         await CreateLogRecord("Dirty organisation form closing - abandon changes", level: LogLevel.Warning);

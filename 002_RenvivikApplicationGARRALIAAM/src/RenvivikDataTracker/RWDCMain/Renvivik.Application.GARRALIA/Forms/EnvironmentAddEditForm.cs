@@ -122,15 +122,16 @@ namespace Renvivik.Application.GARRALIA
         {
             if (_dirtyTracker.IsDirty)
             {
-                await CreateLogRecord("Dirty environment form closing", null, null, null, LogLevel.Warning);
                 var result = MessageBox.Show("Data has been changed. Do you want to save changes?", "Data changed",
                     MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
+                // the close goes ahead or stops on e.Cancel as it stands at the first await
+                e.Cancel = result != DialogResult.No;
+                await CreateLogRecord("Dirty environment form closing", null, null, null, LogLevel.Warning);
                 switch (result)
                 {
                     case DialogResult.Yes:
                         await CreateLogRecord("Dirty environment form closing - save result", null, null, null, LogLevel.Warning);
                         await SaveData();
-                        e.Cancel = false;
                         break;
 
                     case DialogResult.No:
