@@ -126,11 +126,9 @@ namespace Renvivik.Updater.Application.GARRALIA
         /// <returns>backup folder path</returns>
         private string GetBackupPath(string[] paths, int index, string dateString)
         {
-            var retString = Path.Combine(_organisation.BackupPath, _sanitisedEnvironmentName, dateString,
+            return Path.Combine(_organisation.BackupPath, _sanitisedEnvironmentName, dateString,
                 paths.Length == 1 ? _updaterParams.ProductName : $"{_updaterParams.ProductName}_{index+1}"
         );
-
-            return retString;
 
         }
 
@@ -142,11 +140,9 @@ namespace Renvivik.Updater.Application.GARRALIA
         /// <returns>restore folder path</returns>
         private string GetRestorePath(string[] paths, int index, string backupRoot)
         {
-            var retString = Path.Combine(backupRoot,
+            return Path.Combine(backupRoot,
                 paths.Length == 1 ? _updaterParams.ProductName : $"{_updaterParams.ProductName}_{index + 1}"
             );
-
-            return retString;
 
         }
 
@@ -263,7 +259,7 @@ namespace Renvivik.Updater.Application.GARRALIA
             if (restoreFolder == null)
             {
                 var txt =
-                    $"{_updaterParams.ProductName}: Unable to locate backup folder"!;
+                    $"{_updaterParams.ProductName}: Unable to locate backup folder";
                 throw new FileException(txt);
             }
 

@@ -9,8 +9,7 @@ namespace Renvivik.Updater.Application.GARRALIA
       private static async Task<int> Main(string[] args)
                     {
                         var appRunner = new ApplicationUpdater();
-                        var result = await appRunner.Run(args);
-                        return result;
+                        return await appRunner.Run(args);
                     }
 
     }

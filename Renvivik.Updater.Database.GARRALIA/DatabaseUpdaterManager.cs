@@ -255,7 +255,7 @@ namespace Renvivik.Updater.Database.GARRALIA
         private async Task LogStartFinish(string source, bool finish = false)
         {
             string status = finish ? "finished" : "started";
-            string txt = _updaterParams.ProductName.ToString() + ": environment " + _environment.Name + " " + _updaterParams.Command + " " + status;
+            string txt = _updaterParams.ProductName + ": environment " + _environment.Name + " " + _updaterParams.Command + " " + status;
 
             // Retrieve event and event type from lookups.
 
@@ -267,7 +267,7 @@ namespace Renvivik.Updater.Database.GARRALIA
 
         private async Task LogDatabaseCheckStart(string source, string database)
         {
-            string txt = _updaterParams.ProductName.ToString() + ": environment " + _environment.Name + " " + _updaterParams.Command + " " + database + " started";
+            string txt = _updaterParams.ProductName + ": environment " + _environment.Name + " " + _updaterParams.Command + " " + database + " started";
 
             // Retrieve event and event type from lookups.
 
@@ -279,7 +279,7 @@ namespace Renvivik.Updater.Database.GARRALIA
 
         private async Task LogDatabaseCheckFinish(string source, string database)
         {
-            string txt = _updaterParams.ProductName.ToString() + ": environment " + _environment.Name + " " + _updaterParams.Command + " " + database + " finished";
+            string txt = _updaterParams.ProductName + ": environment " + _environment.Name + " " + _updaterParams.Command + " " + database + " finished";
 
             // Retrieve event and event type from lookups.
 
@@ -291,7 +291,7 @@ namespace Renvivik.Updater.Database.GARRALIA
 
         private async Task LogFailed()
         {
-            string txt = _updaterParams.ProductName.ToString() + ": environment " + _environment.Name + " " + _updaterParams.Command + " failed";
+            string txt = _updaterParams.ProductName + ": environment " + _environment.Name + " " + _updaterParams.Command + " failed";
 
             // Retrieve event and event type from lookups.
 
@@ -303,7 +303,7 @@ namespace Renvivik.Updater.Database.GARRALIA
 
         private async Task LogSuccess()
         {
-            string txt = _updaterParams.ProductName.ToString() + ": environment " + _environment.Name + " " + _updaterParams.Command + " successfully completed";
+            string txt = _updaterParams.ProductName + ": environment " + _environment.Name + " " + _updaterParams.Command + " successfully completed";
 
             // Retrieve event and event type from lookups.
 
@@ -325,10 +325,10 @@ namespace Renvivik.Updater.Database.GARRALIA
 
         private async Task CreateLogRecord(string message, string source = null, object oldValue = null, object newValue = null, LogLevel level = LogLevel.Information, LookupEventModel lookupEvent = null, LookupEventTypeModel lookupEventType = null, bool writeToDatabase = false)
         {
-            await _systemManager.CreateLogRecord(source != null ? source : "Database updater", message, oldValue, newValue, _updaterParams.EnvironmentId, level, lookupEvent, lookupEventType, writeToDatabase);
+            await _systemManager.CreateLogRecord(source ?? "Database updater", message, oldValue, newValue, _updaterParams.EnvironmentId, level, lookupEvent, lookupEventType, writeToDatabase);
         }
 
-        private async Task<string> GetPatchLogError(string patcherFolder, string patcherExe, string patcherArguements)
+        private async Task<string> GetPatchLogError(string patcherFolder, string patcherExe, string patcherArguments)
         {
             string patcherLogFolder = Path.Combine(patcherFolder, "PatchLog");
             string txt;
@@ -351,11 +351,11 @@ namespace Renvivik.Updater.Database.GARRALIA
                     patchLogData = data.Replace("\0", "");
                 }
 
-                txt = _updaterParams.ProductName.ToString() + ": Patcher failure: " + patchLogData;
+                txt = _updaterParams.ProductName + ": Patcher failure: " + patchLogData;
             }
             else
             {
-                txt = _updaterParams.ProductName.ToString() + ": Patcher failure: " + patcherExe + " " + patcherArguements;
+                txt = _updaterParams.ProductName + ": Patcher failure: " + patcherExe + " " + patcherArguments;
             }
 
             // Retrieve event and event type from lookups.
@@ -372,7 +372,7 @@ namespace Renvivik.Updater.Database.GARRALIA
         {
             _patcherFolder = patcherFolder;
             _patchLogTailTimer = new System.Timers.Timer(TIMER_INTERVAL);
-            _patchLogTailTimer.Elapsed += new ElapsedEventHandler(PatcherLogTimer_Elapsed);
+            _patchLogTailTimer.Elapsed += PatcherLogTimer_Elapsed;
 
             _patchLogTailTimer.Start();
         }
@@ -384,7 +384,7 @@ namespace Renvivik.Updater.Database.GARRALIA
                 fs.Seek(-1024, SeekOrigin.End);
 
                 byte[] buff = new byte[1024];
-                int bytesRead = fs.Read(buff, 0, 1024);
+                fs.Read(buff, 0, 1024);
                 string s = Encoding.Default.GetString(buff);
                 s = s.Replace("\0", "");
                 Console.WriteLine(s);
@@ -510,7 +510,7 @@ namespace Renvivik.Updater.Database.GARRALIA
 
                     // Build up backup path - save in environment folder i.e./Live/Db1
 
-                    string backupFolder = Path.Combine(_organisation.BackupPath, _sanitisedEnvironmentName, folderNow, _updaterParams.ProductName.ToString());
+                    string backupFolder = Path.Combine(_organisation.BackupPath, _sanitisedEnvironmentName, folderNow, _updaterParams.ProductName);
                     string filePath = Path.Combine(backupFolder, fileName);
 
                     if (!Directory.Exists(backupFolder))
@@ -554,7 +554,7 @@ namespace Renvivik.Updater.Database.GARRALIA
 
         private async Task LogApplyHotfix(string filename)
         {
-            string txt = _updaterParams.ProductName.ToString() + ": Applying hotfix " + filename;
+            string txt = _updaterParams.ProductName + ": Applying hotfix " + filename;
 
             // Retrieve event and event type from lookups.
 
@@ -566,8 +566,6 @@ namespace Renvivik.Updater.Database.GARRALIA
 
         private async Task<string> HotfixDatabases()
         {
-            string result = "";
-
             List<string> filepaths = Directory.EnumerateFiles(_updaterParams.PackageFileFolderPath, "*.*").Where(f => f.Contains(_updaterParams.ProductName)).ToList();
 
             if (filepaths.Count == 0)
@@ -609,14 +607,14 @@ namespace Renvivik.Updater.Database.GARRALIA
                         throw new FileException(txt);
                     }
 
-                    patcherActions.Add(new Action(() => PatchAndCleanup(productFolder, database).Wait()));
+                    patcherActions.Add(() => PatchAndCleanup(productFolder, database).Wait());
                 }
 
                 Parallel.Invoke(options, patcherActions.ToArray());
                 patcherActions.Clear();
             }
 
-            return result;
+            return "";
         }
 
         private async Task InstallDatabase()
@@ -706,7 +704,7 @@ namespace Renvivik.Updater.Database.GARRALIA
             {
                 // Backup folder for product - i.e. <backup path>\20181201\<product>
 
-                var productFolder = Path.Combine(timeStamp, _updaterParams.ProductName.ToString());
+                var productFolder = Path.Combine(timeStamp, _updaterParams.ProductName);
 
                 if (Directory.Exists(productFolder))
                 {
@@ -1015,9 +1013,7 @@ namespace Renvivik.Updater.Database.GARRALIA
         private async Task<DBPatcherDetails> GetDbPatcherDetails()
         {
             ProductManager productManager = new ProductManager(_systemManager.APIManager);
-            var dbPatcherDetails = await productManager.GetDBPatcherDetails(_environment.Group.Id, _organisation.Id, _environment.Id);
-
-            return dbPatcherDetails;
+            return await productManager.GetDBPatcherDetails(_environment.Group.Id, _organisation.Id, _environment.Id);
         }
     }
 }

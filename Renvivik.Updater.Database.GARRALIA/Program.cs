@@ -8,8 +8,7 @@ namespace Renvivik.Updater.Database.GARRALIA
         private static async Task<int> Main(string[] args)
         {
             var dbRunner = new DatabaseUpdater();
-            var result = await dbRunner.Run(args);
-            return result;
+            return await dbRunner.Run(args);
         }
     }
 }

@@ -53,12 +53,12 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
             {
                 var getBaseEx = ex.GetBaseException();
                 MsalServiceException inex = (MsalServiceException)getBaseEx;
-                string msg = "Error acquiring token. Usually this is due to an invalid password. Details: " + inex.StatusCode.ToString() + ": " + inex.ResponseBody;
+                string msg = "Error acquiring token. Usually this is due to an invalid password. Details: " + inex.StatusCode + ": " + inex.ResponseBody;
                 throw new APIException(msg);
             }
             catch (System.Exception ex)
             {
-                string msg = "Error acquiring token. Usually this is due to an invalid password. Details: " + ex?.ToString();
+                string msg = "Error acquiring token. Usually this is due to an invalid password. Details: " + ex;
                 
                 throw new APIException(msg);
             }
@@ -67,11 +67,9 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
 
         private string GetAuthUserToken()
         {
-            Task<AuthenticationResult> task = null;
             string authToken = "";
 
-
-            task = GetAuthUserCredential();
+            var task = GetAuthUserCredential();
             task.Wait();
 
             if (task.Result != null)
@@ -119,9 +117,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
             if (response.IsSuccessStatusCode)
             {
 
-                PowerBIApiModel<T> responseObj = JsonConvert.DeserializeObject<PowerBIApiModel<T>>(res);
-
-                return responseObj;
+                return JsonConvert.DeserializeObject<PowerBIApiModel<T>>(res);
 
             }
 
@@ -139,9 +135,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
             if (response.IsSuccessStatusCode)
             {
 
-                T responseObj = JsonConvert.DeserializeObject<T>(res);
-
-                return responseObj;
+                return JsonConvert.DeserializeObject<T>(res);
 
             }
 
@@ -159,9 +153,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
             if (response.IsSuccessStatusCode)
             {
 
-                T responseObj = JsonConvert.DeserializeObject<T>(res);
-
-                return responseObj;
+                return JsonConvert.DeserializeObject<T>(res);
 
             }
 
@@ -183,9 +175,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
             if (response.IsSuccessStatusCode)
             {
 
-                T responseObj = JsonConvert.DeserializeObject<T>(res);
-
-                return responseObj;
+                return JsonConvert.DeserializeObject<T>(res);
 
             }
 

@@ -122,8 +122,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
         private string ExtractPBIAttribute(string attribute)
         {
             var attributeAttributeValue = _powerBIAttributes.ProductAttributes.FirstOrDefault(p => p.LookupAttribute.Code.Equals(attribute));
-            var result = attributeAttributeValue?.AttributeValue;
-            return result;
+            return attributeAttributeValue?.AttributeValue;
         }
 
         #endregion
@@ -311,8 +310,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
         private async Task<PBIRefreshSchedule> GetReportRefreshSchedule(string groupId, string datasetId)
         {
             var url = "groups/" + groupId + "/datasets/" + datasetId + "/refreshSchedule";
-            var schedule = await _pbiDetails.PowerBiApiManager.GetOne<PBIRefreshSchedule>(url);
-            return schedule;
+            return await _pbiDetails.PowerBiApiManager.GetOne<PBIRefreshSchedule>(url);
         }
 
         #endregion        
@@ -525,8 +523,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
         private async Task<PBIImportGroupReport> GetReportImportInformation(string groupId, string importId)
         {
             var url = "groups/" + groupId + "/imports/" + importId;
-            var import = await _pbiDetails.PowerBiApiManager.GetOne<PBIImportGroupReport>(url);
-            return import;
+            return await _pbiDetails.PowerBiApiManager.GetOne<PBIImportGroupReport>(url);
         }
         
         /* Perform file upload */
@@ -545,8 +542,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                 FileName = fileName
             };
             requestContent.Add(byteArrayContent);
-            var response = await _pbiDetails.PowerBiApiManager.Post<PBIImport>(url, requestContent);
-            return response;
+            return await _pbiDetails.PowerBiApiManager.Post<PBIImport>(url, requestContent);
         }
         
         /* Get list of reports in a workspace */
@@ -561,8 +557,8 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
         private async Task<List<PBIDatasetParameter>> GetReportDatasetParameters(string workspaceId, string datasetId)
         {
             var url = "groups/" + workspaceId + "/datasets/" + datasetId + "/parameters";
-            var reports = await _pbiDetails.PowerBiApiManager.Get<PBIDatasetParameter>(url);
-            return reports?.Value;
+            var parameters = await _pbiDetails.PowerBiApiManager.Get<PBIDatasetParameter>(url);
+            return parameters?.Value;
         }
 
         /* Log report import start */
@@ -610,8 +606,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                 PBIRefreshSchedule refreshSchedule = await GetReportRefreshSchedule(workspace.Id, report.DatasetId);
                 var datasetParameters = await GetDatasetParameters(workspace.Id, report.DatasetId);
 
-                var reportDetails = new PBIReportDetails(refreshSchedule, datasetParameters, workspace);
-                return reportDetails;
+                return new PBIReportDetails(refreshSchedule, datasetParameters, workspace);
             }
             catch (Exception ex)
             {

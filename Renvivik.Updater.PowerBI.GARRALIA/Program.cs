@@ -8,9 +8,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
         static async Task<int> Main(string[] args)
         {
             var powerBiRunner = new PowerBIUpdater();
-            var result = await powerBiRunner.Run(args);
-           
-            return result;
+            return await powerBiRunner.Run(args);
         }
     }
 }
