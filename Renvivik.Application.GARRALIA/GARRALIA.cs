@@ -85,7 +85,7 @@ namespace Renvivik.Application.GARRALIA
             var organisation = SelectedOrganisation;
             var environments = organisation == null
                 ? new List<EnvironmentModel>()
-                : await new EnvironmentManager(_systemManager.APIManager).GetEnvironmentsForOrganistation(organisation.GroupId, organisation.Id);
+                : await new EnvironmentManager(_systemManager.APIManager).GetEnvironmentsForOrganisation(organisation.GroupId, organisation.Id);
             FillList(EnvironmentsListBox, environments, e => e.Id);
             await FillProducts();
         }

@@ -21,8 +21,7 @@ namespace Renvivik.Manager.GARRALIA
             var res = response.Content.ReadAsStringAsync().Result;
             if (response.IsSuccessStatusCode)
             {
-                var responseObj = JsonConvert.DeserializeObject<APIModel<T>>(res);
-                return responseObj;
+                return JsonConvert.DeserializeObject<APIModel<T>>(res);
             }
             else
             {
@@ -37,8 +36,7 @@ namespace Renvivik.Manager.GARRALIA
             var res = response.Content.ReadAsStringAsync().Result;
             if (response.IsSuccessStatusCode)
             {
-                var responseObj = JsonConvert.DeserializeObject<APIModel<T>>(res);
-                return responseObj;
+                return JsonConvert.DeserializeObject<APIModel<T>>(res);
             }
             else
             {
@@ -53,8 +51,7 @@ namespace Renvivik.Manager.GARRALIA
             var res = response.Result.Content.ReadAsStringAsync().Result;
             if (response.Result.IsSuccessStatusCode)
             {
-                var responseObj = JsonConvert.DeserializeObject<APIModel<T>>(res);
-                return responseObj;
+                return JsonConvert.DeserializeObject<APIModel<T>>(res);
             }
             else
             {
@@ -69,8 +66,7 @@ namespace Renvivik.Manager.GARRALIA
             var res = response.Content.ReadAsStringAsync().Result;
             if (response.IsSuccessStatusCode)
             {
-                var responseObj = JsonConvert.DeserializeObject<APIModel<T>>(res);
-                return responseObj;
+                return JsonConvert.DeserializeObject<APIModel<T>>(res);
             }
             else
             {
@@ -102,8 +98,7 @@ namespace Renvivik.Manager.GARRALIA
             var res = response.Content.ReadAsStringAsync().Result;
             if (response.IsSuccessStatusCode)
             {
-                var responseObj = JsonConvert.DeserializeObject<APIModel<T>>(res);
-                return responseObj;
+                return JsonConvert.DeserializeObject<APIModel<T>>(res);
             }
             else
             {

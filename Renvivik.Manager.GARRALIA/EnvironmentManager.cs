@@ -12,7 +12,7 @@ namespace Renvivik.Manager.GARRALIA
     {
         private readonly APIManager _apiManager;
 
-        public async Task<List<EnvironmentModel>> GetEnvironmentsForOrganistation(string groupId, string organisationId)
+        public async Task<List<EnvironmentModel>> GetEnvironmentsForOrganisation(string groupId, string organisationId)
         {
             var url = "groups/" + groupId + "/organisations/" + organisationId;
 
@@ -59,10 +59,10 @@ namespace Renvivik.Manager.GARRALIA
         {
             var url = "environments/" + environmentId + "/release";
 
-            var environments = await _apiManager.Get<EnvironmentReleaseModel>(url);
+            var environmentRelease = await _apiManager.Get<EnvironmentReleaseModel>(url);
 
             //Check status is 200
-            return environments.Status == 200 ? environments.Value : null;
+            return environmentRelease.Status == 200 ? environmentRelease.Value : null;
         }
 
         #region Constructors

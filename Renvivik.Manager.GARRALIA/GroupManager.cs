@@ -122,9 +122,7 @@ namespace Renvivik.Manager.GARRALIA
                 }
 
                 // Config doesn't exist, so configure it
-                var result = await ConfigureUniversalLogon(groupId, dbConn);
-
-                return result;
+                return await ConfigureUniversalLogon(groupId, dbConn);
 
             }
 

@@ -77,7 +77,7 @@ namespace Renvivik.Manager.GARRALIA
         
         private async Task HandleError(string message, System.Exception err)
         {
-            var errorMessage = (JsonConvert.SerializeObject(new { err.Message }));
+            var errorMessage = JsonConvert.SerializeObject(new { err.Message });
             await CreateLogRecord(message, null, errorMessage, null, LogLevel.Error, null, null, false);
         }
         
@@ -116,27 +116,25 @@ namespace Renvivik.Manager.GARRALIA
         {
             try
             {
+                if (Directory.Exists(destinationFolder))
                 {
-                    if (Directory.Exists(destinationFolder))
-                    {
-                        Directory.Delete(destinationFolder, true);
-                    }
-                    Directory.CreateDirectory(destinationFolder);
-                    var fileExtension = Path.GetExtension(filePath);
-                    switch (fileExtension.ToLower())
-                    {
-                        case ".nupkg":
-                            ZipFile.ExtractToDirectory(filePath, destinationFolder);
-                            break;
-                        case ".zip":
-                            await ExtractZip(filePath, destinationFolder);
-                            break;
-                        case ".exe":
-                            await ExtractExe(filePath, destinationFolder);
-                            break;
-                        default:
-                            throw new PackageException("Unsupported package type " + fileExtension);
-                    }
+                    Directory.Delete(destinationFolder, true);
+                }
+                Directory.CreateDirectory(destinationFolder);
+                var fileExtension = Path.GetExtension(filePath);
+                switch (fileExtension.ToLower())
+                {
+                    case ".nupkg":
+                        ZipFile.ExtractToDirectory(filePath, destinationFolder);
+                        break;
+                    case ".zip":
+                        await ExtractZip(filePath, destinationFolder);
+                        break;
+                    case ".exe":
+                        await ExtractExe(filePath, destinationFolder);
+                        break;
+                    default:
+                        throw new PackageException("Unsupported package type " + fileExtension);
                 }
             }
             catch (System.Exception ex)
@@ -289,22 +287,19 @@ namespace Renvivik.Manager.GARRALIA
         public async Task<EnvironmentModel?> GetEnvironment(string environmentId)
         {
             var environmentManager = new EnvironmentManager(_systemManager.APIManager);
-            var environment = await environmentManager.GetEnvironment(environmentId);
-            return environment;
+            return await environmentManager.GetEnvironment(environmentId);
         }
 
         public async Task<OrganisationModel?> GetOrganisation(string organisationId)
         {
             var organisationManager = new OrganisationManager(_systemManager.APIManager);
-            var organisation = await organisationManager.GetOrganisation(organisationId);
-            return organisation;
+            return await organisationManager.GetOrganisation(organisationId);
         }
 
         public async Task<List<ProductModel>> GetEnvironmentProducts(EnvironmentModel environment)
         {
             var productManager = new ProductManager(_systemManager.APIManager);
-            var products = await productManager.GetProducts(environment.Group.Id, environment.Organisation.Id, environment.Id);
-            return products;
+            return await productManager.GetProducts(environment.Group.Id, environment.Organisation.Id, environment.Id);
         }
         
         [Obsolete("This method is obsolete. Use RunCSharpExecutable instead.")]

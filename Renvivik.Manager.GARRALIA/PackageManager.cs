@@ -22,8 +22,8 @@ namespace Renvivik.Manager.GARRALIA
         public async Task<List<PackageModel>> GetPackagesForRelease(int releaseId)
         {
             var url = string.Format("releases/{0}/packages", releaseId);
-            var releases = await _apiManager.Get<PackageModel>(url);
-            return releases.Status == 200 ? releases.Values : null;
+            var packages = await _apiManager.Get<PackageModel>(url);
+            return packages.Status == 200 ? packages.Values : null;
         }
 
         public void DeleteOlderReleases(string releaseFolder, int days) // removes release folders which are older than 'n' days

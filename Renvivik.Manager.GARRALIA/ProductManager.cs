@@ -21,7 +21,7 @@ namespace Renvivik.Manager.GARRALIA
             return products.Status == 200 ? products.Values : null;
         }
 
-        private string ExtractDBPatcherSQLUserPasssword(DBPatcherModel dbPatcherModel)
+        private string ExtractDBPatcherSQLUserPassword(DBPatcherModel dbPatcherModel)
         {
             if (dbPatcherModel.Key == null || dbPatcherModel.Iv == null)
             {
@@ -35,9 +35,7 @@ namespace Renvivik.Manager.GARRALIA
             }
 
             var encryptor = new Encryption(dbPatcherModel.Key, dbPatcherModel.Iv);
-            var decryptedValue = encryptor.Decrypt(attribute.AttributeValue);
-
-            return decryptedValue;
+            return encryptor.Decrypt(attribute.AttributeValue);
         }
 
         public async Task<DBPatcherModel> GetDBPatcherProduct(string groupId, string organisationId, string environmentId)
@@ -62,14 +60,13 @@ namespace Renvivik.Manager.GARRALIA
                 return null;
             }
 
-            var details = new DBPatcherDetails
+            return new DBPatcherDetails
             {
                 DatabaseName = dbPatcher.ProductAttributes.FirstOrDefault(p => p?.LookupAttribute?.Code == "DatabaseName")?.AttributeValue,
                 DatabaseServer = dbPatcher.ProductAttributes.FirstOrDefault(p => p?.LookupAttribute?.Code == "DatabaseServer")?.AttributeValue,
                 SQLUserName = dbPatcher.ProductAttributes.FirstOrDefault(p => p?.LookupAttribute?.Code == "SQLUserName")?.AttributeValue,
-                SQLUserPassword = ExtractDBPatcherSQLUserPasssword(dbPatcher)
+                SQLUserPassword = ExtractDBPatcherSQLUserPassword(dbPatcher)
             };
-            return details;
         }
 
         public async Task<ProductModel> GetProduct(string productId)

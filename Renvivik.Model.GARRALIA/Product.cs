@@ -19,9 +19,9 @@ namespace Renvivik.Model.GARRALIA
 			Modified = modified;
 			ModifiedAt = modifiedAt;
 			EnvironmentCount = environmentCount;
-			ReleaseId = release?.Id ?? null;
-			ReleaseName = release?.Name ?? null;
-			ReleaseUpdatedAt = release?.UpdatedAt ?? null;
+			ReleaseId = release?.Id;
+			ReleaseName = release?.Name;
+			ReleaseUpdatedAt = release?.UpdatedAt;
 			SortOrder = sortOrder;
 			BackupFlag = backupFlag;
 		}

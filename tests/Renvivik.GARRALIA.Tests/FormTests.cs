@@ -137,7 +137,7 @@ namespace Renvivik.GARRALIA.Tests
                 releaseGroups.SelectedIndex = 1;
                 Find<CheckBox>(form, "AutoCheckCheckbox").Checked = false;
                 Save(form);
-                var added = Result(environmentManager.GetEnvironmentsForOrganistation("g1", "o2")).Single(e => e.Name == "Alder Training");
+                var added = Result(environmentManager.GetEnvironmentsForOrganisation("g1", "o2")).Single(e => e.Name == "Alder Training");
                 Assert.Equal(("rg2", false), (added.LookupReleaseGroup.Id, added.AutoCheck.Value));
 
                 form = Show(new EnvironmentAddEditForm(SystemManager, "g1", "o2") { _environment = added });
