@@ -6,6 +6,7 @@ using Renvivik.Utilities.GARRALIA;
 using Renvivik.Utilities.WinformsDirtyTracking.GARRALIA;
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 
 namespace Renvivik.Application.GARRALIA
@@ -63,12 +64,12 @@ namespace Renvivik.Application.GARRALIA
             }
             catch (Exception ex)
             {
-                await HandleError($"Environment form load", ex);
+                await HandleError("Environment form load", ex);
             }
             _dirtyTracker.MarkAsClean();
         }
 
-        private async System.Threading.Tasks.Task FillReleaseGroupsComboBox(LookupReleaseGroupManager lookupReleaseGroupManager)
+        private async Task FillReleaseGroupsComboBox(LookupReleaseGroupManager lookupReleaseGroupManager)
         {
             _lookupReleaseGroups = await lookupReleaseGroupManager.GetLookupReleaseGroups();
 
@@ -153,7 +154,7 @@ namespace Renvivik.Application.GARRALIA
             }
         }
 
-        private async System.Threading.Tasks.Task HandleError(string source, Exception err)
+        private async Task HandleError(string source, Exception err)
         {
             var errors = new { message = err.Message };
 
@@ -164,7 +165,7 @@ namespace Renvivik.Application.GARRALIA
             MessageBox.Show(err.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Stop);
         }
 
-        private async System.Threading.Tasks.Task CreateLogRecord(string message, object oldValue = null, object newValue = null, string environmentId = null, LogLevel level = LogLevel.Information, LookupEventModel lookupEvent = null, bool writeToDatabase = false)
+        private async Task CreateLogRecord(string message, object oldValue = null, object newValue = null, string environmentId = null, LogLevel level = LogLevel.Information, LookupEventModel lookupEvent = null, bool writeToDatabase = false)
         {
             await _systemManager.CreateLogRecord("Environment Add / Edit Form", message, oldValue, newValue, environmentId, level, lookupEvent, null, writeToDatabase);
         }
@@ -186,13 +187,10 @@ namespace Renvivik.Application.GARRALIA
             e.Cancel = cancel;
         }
 
-        private async System.Threading.Tasks.Task AddEnvironment(EnvironmentManager environmentManager)
+        private async Task AddEnvironment(EnvironmentManager environmentManager)
         {
-            var groupId = _groupId;
-            var organisationId = _organisationId;
-
             //must have valid group and organisation id to add environment - put into dto as strings
-            var newEnvironmentObject = new EnvironmentInsertModel(NameTextbox.Text, groupId, organisationId, ReleaseGroupComboBox.SelectedValue.ToString(), AutoCheckCheckbox.Checked);
+            var newEnvironmentObject = new EnvironmentInsertModel(NameTextbox.Text, _groupId, _organisationId, ReleaseGroupComboBox.SelectedValue.ToString(), AutoCheckCheckbox.Checked);
 
             _environment = await environmentManager.NewEnvironment(newEnvironmentObject);
 
@@ -200,7 +198,7 @@ namespace Renvivik.Application.GARRALIA
             await CreateLogRecord("Add environment", null, _environment, _environment.Id, LogLevel.Information, updateEvent, true);
         }
 
-        private async System.Threading.Tasks.Task EditEnvironment(EnvironmentManager environmentManager)
+        private async Task EditEnvironment(EnvironmentManager environmentManager)
         {
             var environmentId = _environment.Id;
 
@@ -215,7 +213,7 @@ namespace Renvivik.Application.GARRALIA
             _environment = updatedEnvironment;
         }
 
-        private async System.Threading.Tasks.Task SaveData()
+        private async Task SaveData()
         {
             if (_dirtyTracker.IsDirty && ValidateChildren(ValidationConstraints.Enabled))
             {

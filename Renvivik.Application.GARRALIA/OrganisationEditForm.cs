@@ -83,7 +83,7 @@ namespace Renvivik.Application.GARRALIA
 
         private async Task CreateLogRecord(string message, object oldValue = null, object newValue = null, string environmentId = null, LogLevel level = LogLevel.Information, LookupEventModel lookupEvent = null, bool writeToDatabase = false)
         {
-            await _systemManager.CreateLogRecord($"Organisation Edit Form", message, oldValue, newValue, environmentId, level, lookupEvent, writeToDatabase: writeToDatabase);
+            await _systemManager.CreateLogRecord("Organisation Edit Form", message, oldValue, newValue, environmentId, level, lookupEvent, writeToDatabase: writeToDatabase);
         }
 
         private void BackupPathTextbox_Validating(object sender, CancelEventArgs e)
@@ -94,7 +94,7 @@ namespace Renvivik.Application.GARRALIA
             if (BackupPathTextbox.Text.IIsNullOrEmpty(trimWhitespace: true))
             {
                 cancel = true;
-                errorProvider.SetError(BackupPathTextbox, $"You must provide a backup path");
+                errorProvider.SetError(BackupPathTextbox, "You must provide a backup path");
             }
             else
             {
@@ -112,7 +112,7 @@ namespace Renvivik.Application.GARRALIA
             if (WorkingPathTextbox.Text.IIsNullOrEmpty(trimWhitespace: true))
             {
                 cancel = true;
-                errorProvider.SetError(WorkingPathTextbox, $"You must provide a working path");
+                errorProvider.SetError(WorkingPathTextbox, "You must provide a working path");
             }
             else
             {

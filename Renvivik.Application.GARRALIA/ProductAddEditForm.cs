@@ -30,9 +30,9 @@ namespace Renvivik.Application.GARRALIA
 
         public ProductModel _product;
 
-        private readonly ProductAddEditForm.FormType _formType;
+        private readonly FormType _formType;
 
-        public ProductAddEditForm(SystemManager systemManager, string environmentId, ProductAddEditForm.FormType formType = FormType.Edit)
+        public ProductAddEditForm(SystemManager systemManager, string environmentId, FormType formType = FormType.Edit)
         {
             InitializeComponent();
             _systemManager = systemManager;
@@ -108,7 +108,7 @@ namespace Renvivik.Application.GARRALIA
         {
             _lookupProductNames = await lookupProductNameManager.GetLookupProductNames();
 
-            BindingSource lookupProductNamesDataSource = new BindingSource {DataSource = this._lookupProductNames};
+            BindingSource lookupProductNamesDataSource = new BindingSource {DataSource = _lookupProductNames};
 
             ProductNamesComboBox.DataSource = lookupProductNamesDataSource;
             ProductNamesComboBox.DisplayMember = "description";
@@ -117,7 +117,7 @@ namespace Renvivik.Application.GARRALIA
 
         private async void ProductAddEditForm_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
         {
-            if (_dirtyTracker.IsDirty == true)
+            if (_dirtyTracker.IsDirty)
             {
                 DialogResult result = MessageBox.Show("Data has been changed. Do you want to save changes?", "Data changed", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
                 // the close goes ahead or stops on e.Cancel as it stands at the first await
@@ -191,7 +191,7 @@ namespace Renvivik.Application.GARRALIA
         // saves data from the form controls
         private async Task SaveData()
         {
-            if (_dirtyTracker.IsDirty == false || !ValidateChildren(ValidationConstraints.Enabled)) return;
+            if (!_dirtyTracker.IsDirty || !ValidateChildren(ValidationConstraints.Enabled)) return;
 
             ProductManager productManager = new ProductManager(_apiManager);
 

@@ -155,7 +155,7 @@ namespace Renvivik.Application.GARRALIA
 
         private FlowLayoutPanel FlowLayout(string id, FlowDirection flowDirection = FlowDirection.LeftToRight)
         {
-            FlowLayoutPanel flowLayoutPanel = new FlowLayoutPanel
+            return new FlowLayoutPanel
             {
                 AutoSize = true,
                 Name = $"flowLayoutPanel_{id}",
@@ -164,7 +164,6 @@ namespace Renvivik.Application.GARRALIA
                 Height = 25,
                 Anchor = (AnchorStyles.Left | AnchorStyles.Right)
             };
-            return flowLayoutPanel;
         }
 
         private FlowLayoutPanel CheckboxFieldLayout(ProductAttributeModel attribute)
@@ -183,13 +182,12 @@ namespace Renvivik.Application.GARRALIA
 
         private MetroLabel LabelField(string name, string text = "")
         {
-            MetroLabel metroLabel = new MetroLabel { Name = name, Text = text, AutoSize = true, FontWeight = MetroLabelWeight.Bold };
-            return metroLabel;
+            return new MetroLabel { Name = name, Text = text, AutoSize = true, FontWeight = MetroLabelWeight.Bold };
         }
 
         private MetroLabel MandatoryLabel(string name)
         {
-            MetroLabel mandatoryLabel = new MetroLabel
+            return new MetroLabel
             {
                 Name = name,
                 Text = "*",
@@ -197,7 +195,6 @@ namespace Renvivik.Application.GARRALIA
                 CustomForeColor = true,
                 ForeColor = System.Drawing.Color.Red
             };
-            return mandatoryLabel;
         }
 
         private MetroTextBox TextBoxField(string name, string text = "", bool password = false)
@@ -295,7 +292,7 @@ namespace Renvivik.Application.GARRALIA
                 switch (attribute.Type)
                 {
                     case "boolean":
-                        return (((MetroCheckBox) checkControl).Checked) ? "true" : "false";
+                        return ((MetroCheckBox) checkControl).Checked ? "true" : "false";
                     case "string":
                     case "password":
                         return (checkControl is MetroTextBox metroTextBox) ? metroTextBox.Text : null;
@@ -348,8 +345,7 @@ namespace Renvivik.Application.GARRALIA
                 }
             }
 
-            ProductUpsertAttributeModel productUpsertAttributes = new ProductUpsertAttributeModel(_product.Id, productAttributes);
-            return productUpsertAttributes;
+            return new ProductUpsertAttributeModel(_product.Id, productAttributes);
         }
 
         private void FormCancelButton_Click(object sender, EventArgs e)
