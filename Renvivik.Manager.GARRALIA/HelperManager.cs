@@ -175,7 +175,7 @@ namespace Renvivik.Manager.GARRALIA
                     Directory.Delete(tempDestination, true);
                 Directory.CreateDirectory(tempDestination);
                 
-                var zipFile = ZipFile.OpenRead(filePath);
+                using var zipFile = ZipFile.OpenRead(filePath);
                 var entries = zipFile.Entries;
 
                 var tempRoot = Path.GetFullPath(tempDestination);
@@ -270,7 +270,7 @@ namespace Renvivik.Manager.GARRALIA
                 
                 if (pathsAttribute != null && !string.IsNullOrEmpty(defaultDirectoryPathAttribute?.AttributeValue))
                 {
-                    if (!pathsAttribute.AttributeValue.Contains(defaultDirectoryPathAttribute.AttributeValue))
+                    if (!pathsAttribute.AttributeValue.Split(';').Contains(defaultDirectoryPathAttribute.AttributeValue))
                     {
                         var message = _updaterParams.ProductName + ": Product path is incorrect.";
                         throw new PathException(message);
@@ -314,8 +314,8 @@ namespace Renvivik.Manager.GARRALIA
                     var startInfo = new ProcessStartInfo
                     {
                         FileName = "powershell.exe",
-                        Arguments = $"-NoProfile -ExecutionPolicy Bypass -File \"{ps1File}\" -productPath \"{destination}" +
-                                    $"\" -productName \"{_updaterParams.ProductName}\" ",
+                        Arguments = $"-NoProfile -ExecutionPolicy Bypass -File \"{ps1File}\" -productPath {QuoteArgument(destination)}" +
+                                    $" -productName \"{_updaterParams.ProductName}\" ",
                         RedirectStandardOutput = true,
                         RedirectStandardError = true,
                         UseShellExecute = false,
@@ -328,8 +328,9 @@ namespace Renvivik.Manager.GARRALIA
                         continue;
                     }
                     
-                    var output = await process.StandardOutput.ReadToEndAsync();
+                    var outputTask = process.StandardOutput.ReadToEndAsync();
                     var error = await process.StandardError.ReadToEndAsync();
+                    var output = await outputTask;
                     process.WaitForExit();
 
                     if (process.ExitCode != 0 || !StringX.IIsNullOrEmpty(error, true))
@@ -358,9 +359,9 @@ namespace Renvivik.Manager.GARRALIA
                 var startInfo = new ProcessStartInfo
                 {
                     FileName = exePath,
-                    Arguments = supportArgsFormat ? $"--productName \"{_updaterParams.ProductName}\" --productPath \"{destination}\" "
+                    Arguments = supportArgsFormat ? $"--productName \"{_updaterParams.ProductName}\" --productPath {QuoteArgument(destination)} "
                                                     + $"--sqlUserName \"{sqlUserName}\" --sqlUserPassword \"{sqlUserPassword}\" "
-                        : $"\"{destination}\" \"{_updaterParams.ProductName}\"",
+                        : $"{QuoteArgument(destination)} \"{_updaterParams.ProductName}\"",
                     RedirectStandardOutput = true,
                     RedirectStandardError = true,
                     UseShellExecute = false,
@@ -373,8 +374,9 @@ namespace Renvivik.Manager.GARRALIA
                     throw new System.Exception($"Failed to start process for {exePath}");
                 }
                     
-                var output = await process.StandardOutput.ReadToEndAsync();
+                var outputTask = process.StandardOutput.ReadToEndAsync();
                 var error = await process.StandardError.ReadToEndAsync();
+                var output = await outputTask;
                 process.WaitForExit();
 
                 if (process.ExitCode != 0 || !string.IsNullOrEmpty(error))

@@ -78,7 +78,7 @@ namespace Renvivik.Manager.GARRALIA
             
             foreach (var logFile in logFiles)   
             {
-                var lines = File.ReadLines(logFile).ToList();
+                var lines = File.ReadLines(logFile, Encoding.Unicode).ToList();
                 
                 for (var i = lines.Count - 1; i >= 0; i--)
                 {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
+using Renvivik.Exception.GARRALIA;
 using Renvivik.Model.GARRALIA;
 using Renvivik.Utilities.GARRALIA;
 using Newtonsoft.Json;
@@ -46,7 +47,7 @@ namespace Renvivik.Manager.GARRALIA
             {
                 dbPatcher = await _apiManager.Get<DBPatcherModel>(url);
             }
-            catch
+            catch (APIException)
             {
             }
             return dbPatcher?.Value;
