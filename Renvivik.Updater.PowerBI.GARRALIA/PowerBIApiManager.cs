@@ -26,7 +26,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
         private readonly string _pbiUsername;
         private readonly string _pbiPassword;
         private string _authToken;
-        private static HttpClient _client;
+        private HttpClient _client;
 
         private async Task<AuthenticationResult> GetAuthUserCredential()
         {

@@ -59,7 +59,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
             }
             catch (Exception ex)
             {
-                await HandleError("LoadGroup", ex);
+                await HandleError("LoadLookups", ex);
             }
         }
 
@@ -185,7 +185,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
         private async Task GetAndExtractPowerBIDashboards()
         {
             var filepath = Directory.EnumerateFiles(_updaterParams.PackageFileFolderPath, "*.*")
-                .FirstOrDefault(f => f.Contains(_updaterParams.ProductName));
+                .FirstOrDefault(f => Path.GetFileName(f).Contains(_updaterParams.ProductName));
             if (filepath.IIsNullOrEmpty(true))
             {
                 var txt = _updaterParams.ProductName + ": Unable to locate product package for " +
@@ -266,7 +266,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
         /* Log failed */
         private async Task LogFailed()
         {
-            var txt = _updaterParams.ProductName + ": environment " + _environment.Name + " " +
+            var txt = _updaterParams.ProductName + ": environment " + _environment?.Name + " " +
                       _updaterParams.Command + " failed";
             var lookupEventType = _systemManager.FindEventType("Error");
             var lookupEvent = _systemManager.FindEvent("JobError");
@@ -353,7 +353,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                 txt = _updaterParams.ProductName + ": Error taking over dataset for report " + report.Name + ". Additional information: " + ex.Message;
                 lookupEventType = _systemManager.FindEventType("Error");
                 lookupEvent = _systemManager.FindEvent("Error");
-                await CreateLogRecord(txt, "Update report parameters", level: LogLevel.Information, lookupEvent: lookupEvent, lookupEventType: lookupEventType);            
+                await CreateLogRecord(txt, "Update report parameters", level: LogLevel.Error, lookupEvent: lookupEvent, lookupEventType: lookupEventType);            
                 throw new PowerBIDatasourceException(txt);
             }
 
@@ -387,7 +387,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                 txt = _updaterParams.ProductName + ": Error updating parameters for report " + report.Name + ". Additional information: " + ex.Message;
                 lookupEventType = _systemManager.FindEventType("Error");
                 lookupEvent = _systemManager.FindEvent("Error");
-                await CreateLogRecord(txt, "Update report parameters", level: LogLevel.Information, lookupEvent: lookupEvent, lookupEventType: lookupEventType);            
+                await CreateLogRecord(txt, "Update report parameters", level: LogLevel.Error, lookupEvent: lookupEvent, lookupEventType: lookupEventType);            
                 throw new PowerBIDatasourceException(txt);
             }
         }         
@@ -434,7 +434,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                 txt = _updaterParams.ProductName + ": Error updating refresh schedule for report " + report.Name + ". Additional information: " + ex.Message;
                 lookupEventType = _systemManager.FindEventType("Error");
                 lookupEvent = _systemManager.FindEvent("Error");
-                await CreateLogRecord(txt, "Update report refresh schedule", level: LogLevel.Information, lookupEvent: lookupEvent, lookupEventType: lookupEventType);            
+                await CreateLogRecord(txt, "Update report refresh schedule", level: LogLevel.Error, lookupEvent: lookupEvent, lookupEventType: lookupEventType);            
                 throw new PowerBIDatasourceException(txt);
             }
         }
@@ -461,7 +461,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                     txt = _updaterParams.ProductName + ": Error refreshing dataset. Further information: " + ex.Message;
                     lookupEventType = _systemManager.FindEventType("Error");
                     lookupEvent = _systemManager.FindEvent("Error");
-                    await CreateLogRecord(txt, "Update report gateway", level: LogLevel.Information, lookupEvent: lookupEvent, lookupEventType: lookupEventType);            
+                    await CreateLogRecord(txt, "Update report gateway", level: LogLevel.Error, lookupEvent: lookupEvent, lookupEventType: lookupEventType);            
                     throw new PowerBIDatasourceException(txt);
                 }
             }
@@ -509,7 +509,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                       ". Additional information: " + ex.Message;
                 lookupEventType = _systemManager.FindEventType("Error");
                 lookupEvent = _systemManager.FindEvent("Error");
-                await CreateLogRecord(txt, "Update report gateway", level: LogLevel.Information, lookupEvent: lookupEvent,
+                await CreateLogRecord(txt, "Update report gateway", level: LogLevel.Error, lookupEvent: lookupEvent,
                     lookupEventType: lookupEventType);
                 throw new PowerBIDatasourceException(txt);
             }
@@ -611,7 +611,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
             catch (Exception ex)
             {
                 await HandleError("Get report parameters", ex);
-                return null;
+                throw;
             }
         }
 
@@ -650,7 +650,7 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                     PBIReportDetails reportInformationValue;
                     if (currentWorkspaceReports.Count > 0)
                     {
-                        var reportToCheck = currentWorkspaceReports.FirstOrDefault(r => r.Name.Contains(reportName));
+                        var reportToCheck = currentWorkspaceReports.FirstOrDefault(r => r.Name.Equals(reportName));
                         if (reportToCheck != null)
                         {
                             reportInformationValue = await GetReportDetails(reportWorkspace, reportToCheck);
@@ -776,6 +776,10 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
             }
             
             var datasource = gatewayDatasources.FirstOrDefault(ds => ds.DatasourceName.Equals(_pbiDetails.DatasourceName));
+            if (datasource == null)
+            {
+                throw new PowerBIGatewayException("Gateway datasource missing");
+            }
             foreach (var workspace in workspaceReports)
             {
                 foreach (var report in workspace)
@@ -864,12 +868,14 @@ namespace Renvivik.Updater.PowerBI.GARRALIA
                     var txt = "Error update report information. Additional information " + ex.Message;
                     throw new PowerBIReportException(txt);
                 }
-
-                Directory.Delete(_productFolder, true);
             }
             catch(Exception ex)
             {
                 throw new PowerBIWorkspaceException(ex.Message);
+            }
+            finally
+            {
+                Directory.Delete(_productFolder, true);
             }
         }
 
