@@ -30,7 +30,6 @@ namespace Renvivik.Updater.Database.GARRALIA
         private string _databaseServer = null;
         private string _renvivikDatabases = null;
         private string _patcherFolder = null;
-        private System.Timers.Timer _patchLogTailTimer = null;
         private const double TIMER_INTERVAL = 5000;
 
         public string LastErrorMessage { get; private set; } = "";
@@ -71,7 +70,7 @@ namespace Renvivik.Updater.Database.GARRALIA
             }
             catch (System.Exception ex)
             {
-                await HandleError("LoadGroup", ex);
+                await HandleError("LoadLookups", ex);
             }
         }
 
@@ -260,7 +259,7 @@ namespace Renvivik.Updater.Database.GARRALIA
             // Retrieve event and event type from lookups.
 
             LookupEventTypeModel lookupEventType = _systemManager.FindEventType("Information");
-            LookupEventModel lookupEvent = _systemManager.FindEvent("Started");
+            LookupEventModel lookupEvent = _systemManager.FindEvent(finish ? "JobSuccess" : "Started");
 
             await CreateLogRecord(txt, source, null, null, LogLevel.Information, lookupEvent, lookupEventType);
         }
@@ -291,7 +290,7 @@ namespace Renvivik.Updater.Database.GARRALIA
 
         private async Task LogFailed()
         {
-            string txt = _updaterParams.ProductName + ": environment " + _environment.Name + " " + _updaterParams.Command + " failed";
+            string txt = _updaterParams.ProductName + ": environment " + _environment?.Name + " " + _updaterParams.Command + " failed";
 
             // Retrieve event and event type from lookups.
 
@@ -368,20 +367,21 @@ namespace Renvivik.Updater.Database.GARRALIA
             return txt;
         }
 
-        private void SetupPatcherLogTailTimer(string patcherFolder)
+        private System.Timers.Timer SetupPatcherLogTailTimer(string patcherFolder)
         {
             _patcherFolder = patcherFolder;
-            _patchLogTailTimer = new System.Timers.Timer(TIMER_INTERVAL);
-            _patchLogTailTimer.Elapsed += PatcherLogTimer_Elapsed;
+            System.Timers.Timer patchLogTailTimer = new System.Timers.Timer(TIMER_INTERVAL);
+            patchLogTailTimer.Elapsed += PatcherLogTimer_Elapsed;
 
-            _patchLogTailTimer.Start();
+            patchLogTailTimer.Start();
+            return patchLogTailTimer;
         }
 
         private static void ReadTail(string filename)
         {
             using (FileStream fs = File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
-                fs.Seek(-1024, SeekOrigin.End);
+                fs.Seek(-Math.Min(1024, fs.Length), SeekOrigin.End);
 
                 byte[] buff = new byte[1024];
                 fs.Read(buff, 0, 1024);
@@ -415,9 +415,10 @@ namespace Renvivik.Updater.Database.GARRALIA
 
         private async Task RunDBPatcher(string patcherFolder, string databaseName)
         {
+            System.Timers.Timer patchLogTailTimer = null;
             try
             {
-                SetupPatcherLogTailTimer(patcherFolder);
+                patchLogTailTimer = SetupPatcherLogTailTimer(patcherFolder);
 
                 // Build up command to execute patcher
 
@@ -450,7 +451,7 @@ namespace Renvivik.Updater.Database.GARRALIA
                     loggedArguments = patcherArguments;
                 }
 
-                Process patcherProcess = new Process();
+                using Process patcherProcess = new Process();
 
                 patcherProcess.StartInfo.FileName = patcherExe;
                 patcherProcess.StartInfo.Arguments = patcherArguments;
@@ -481,10 +482,10 @@ namespace Renvivik.Updater.Database.GARRALIA
             {
                 // Stop and dispose of timer.
 
-                if (_patchLogTailTimer != null)
+                if (patchLogTailTimer != null)
                 {
-                    _patchLogTailTimer.Stop();
-                    _patchLogTailTimer.Dispose();
+                    patchLogTailTimer.Stop();
+                    patchLogTailTimer.Dispose();
                 }
             }
         }
@@ -566,7 +567,7 @@ namespace Renvivik.Updater.Database.GARRALIA
 
         private async Task<string> HotfixDatabases()
         {
-            List<string> filepaths = Directory.EnumerateFiles(_updaterParams.PackageFileFolderPath, "*.*").Where(f => f.Contains(_updaterParams.ProductName)).ToList();
+            List<string> filepaths = Directory.EnumerateFiles(_updaterParams.PackageFileFolderPath, "*.*").Where(f => Path.GetFileName(f).Contains(_updaterParams.ProductName)).ToList();
 
             if (filepaths.Count == 0)
             {
@@ -751,7 +752,7 @@ namespace Renvivik.Updater.Database.GARRALIA
         {
             try
             {
-                string filepath = Directory.EnumerateFiles(_updaterParams.PackageFileFolderPath, "*.*").FirstOrDefault(f => f.Contains(_updaterParams.ProductName));
+                string filepath = Directory.EnumerateFiles(_updaterParams.PackageFileFolderPath, "*.*").FirstOrDefault(f => Path.GetFileName(f).Contains(_updaterParams.ProductName));
 
                 if (StringX.IIsNullOrEmpty(filepath))
                 {
