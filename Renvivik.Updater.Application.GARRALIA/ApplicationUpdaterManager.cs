@@ -90,7 +90,7 @@ namespace Renvivik.Updater.Application.GARRALIA
 
         private async Task LogFailed()
         {
-            var txt = $"{_updaterParams.ProductName}: environment {_environment.Name} {_updaterParams.Command} failed";
+            var txt = $"{_updaterParams.ProductName}: environment {_environment?.Name} {_updaterParams.Command} failed";
             var lookupEventType = _systemManager.FindEventType("Error");
             var lookupEvent = _systemManager.FindEvent("JobError");
             await CreateLogRecord(txt, "Update", null, null, LogLevel.Error, lookupEvent, lookupEventType);
@@ -184,7 +184,7 @@ namespace Renvivik.Updater.Application.GARRALIA
 
 
             var filepaths = Directory.EnumerateFiles(_updaterParams.PackageFileFolderPath, "*.*")
-                .Where(f => f.Contains(_updaterParams.ProductName)).ToList();
+                .Where(f => Path.GetFileName(f).Contains(_updaterParams.ProductName)).ToList();
 
             if (filepaths.Count == 0)
             {
@@ -296,7 +296,7 @@ namespace Renvivik.Updater.Application.GARRALIA
                 if (_updaterParams.ShouldSkipUpgrade) Environment.Exit(2); // app is up to date
 
                 var filepath = Directory.EnumerateFiles(_updaterParams.PackageFileFolderPath, "*.*")
-                    .FirstOrDefault(f => f.Contains(_updaterParams.ProductName));
+                    .FirstOrDefault(f => Path.GetFileName(f).Contains(_updaterParams.ProductName));
 
                 if (filepath.IIsNullOrEmpty(true))
                 {
