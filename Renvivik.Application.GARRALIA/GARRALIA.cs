@@ -86,6 +86,10 @@ namespace Renvivik.Application.GARRALIA
             var environments = organisation == null
                 ? new List<EnvironmentModel>()
                 : await new EnvironmentManager(_systemManager.APIManager).GetEnvironmentsForOrganisation(organisation.GroupId, organisation.Id);
+            if (organisation != SelectedOrganisation)
+            {
+                return; // another organisation was selected meanwhile: its own fill shows it
+            }
             FillList(EnvironmentsListBox, environments, e => e.Id);
             await FillProducts();
         }
@@ -96,6 +100,10 @@ namespace Renvivik.Application.GARRALIA
             var products = environment == null
                 ? new List<ProductModel>()
                 : await new ProductManager(_systemManager.APIManager).GetProducts(environment.Group.Id, environment.Organisation.Id, environment.Id);
+            if (environment != SelectedEnvironment)
+            {
+                return; // another environment was selected meanwhile: its own fill shows it
+            }
             FillList(ProductsListBox, products, p => p.Id);
         }
 
@@ -124,7 +132,10 @@ namespace Renvivik.Application.GARRALIA
         {
             await RunAndHandleError(source, async () =>
             {
-                dialog.ShowDialog(this);
+                using (dialog)
+                {
+                    dialog.ShowDialog(this);
+                }
                 await refresh();
             });
         }

@@ -76,7 +76,7 @@ namespace Renvivik.Application.GARRALIA
             string environmentId = null, LogLevel level = LogLevel.Information, LookupEventModel lookupEvent = null,
             bool writeToDatabase = false)
         {
-            await _systemManager.CreateLogRecord("Environment Add / Edit Form", message, oldValue, newValue, environmentId,
+            await _systemManager.CreateLogRecord("Log Viewer Form", message, oldValue, newValue, environmentId,
                 level, lookupEvent, writeToDatabase: writeToDatabase);
         }
 
@@ -154,7 +154,7 @@ namespace Renvivik.Application.GARRALIA
 
                 await CreateLogRecord("View log detail", environmentId: _environmentId);
 
-                LogDetailViewForm logDetailViewForm = new LogDetailViewForm(selectedLog.Date, selectedLog.Description,
+                using LogDetailViewForm logDetailViewForm = new LogDetailViewForm(selectedLog.Date, selectedLog.Description,
                     selectedLog.Username, selectedLog.OldValue, selectedLog.NewValue);
                 logDetailViewForm.ShowDialog();
             }
@@ -182,7 +182,7 @@ namespace Renvivik.Application.GARRALIA
 
                 await CreateLogRecord("View log detail", environmentId: _environmentId);
 
-                LogDetailViewForm logDetailViewForm = new LogDetailViewForm(DateTime.Parse(selectedLog.Date), selectedLog.Description,
+                using LogDetailViewForm logDetailViewForm = new LogDetailViewForm(DateTime.Parse(selectedLog.Date), selectedLog.Description,
                     selectedLog.Username, selectedLog.OldValue, selectedLog.NewValue, isServerLocalLog: true);
                 logDetailViewForm.ShowDialog();
             }
