@@ -34,13 +34,14 @@ namespace Renvivik.Model.GARRALIA
 
 	public class LookupVersionModel : LookupBaseModel
 	{
-		public LookupVersionModel(string id, int build, int major, int minor, string version, bool activeFlag, int sortOrder, UserSummaryModel? created, DateTime createdAt, UserSummaryModel? modified, DateTime modifiedAt) : base(activeFlag, sortOrder, created, createdAt, modified, modifiedAt)
+		public LookupVersionModel(string id, int build, int major, int minor, string version, string majorMinor, bool activeFlag, int sortOrder, UserSummaryModel? created, DateTime createdAt, UserSummaryModel? modified, DateTime modifiedAt) : base(activeFlag, sortOrder, created, createdAt, modified, modifiedAt)
 		{
 			Id = id;
 			Build = build;
 			Major = major;
 			Minor = minor;
 			Version = version;
+			MajorMinor = majorMinor;
 		}
 
 		public string Id { get; private set; }
